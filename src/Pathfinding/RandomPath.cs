@@ -1,0 +1,6 @@
+using Pathfinding;
+using UnityEngine;
+
+namespace Pathfinding
+{
+}

@@ -1,0 +1,3 @@
+namespace Pathfinding.Serialization.FullSerializer.v1
+{
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Collects every neighborHood in Start and hands out a random one on request.
+/// </summary>
+public class neighborhoodManager : MonoBehaviour {
+
+	neighborHood[] nHoods;
+
+	void Start()
+	{
+		nHoods = FindObjectsOfType(typeof(neighborHood)) as neighborHood[];
+
+	}
+	public neighborHood getNewHood()
+	{
+		return nHoods[Random.Range(0,nHoods.Length)];
+	}
+}
