@@ -311,7 +311,7 @@ public class CameraBehavior : MonoBehaviour {
     UnitPlayer player = GameLogic.winner.GetComponent<UnitPlayer>();
 
     while(true) {
-      if(player.eCurrentState == UnitPlayer.eState.idle) {
+      if(player.eCurrentState == UnitPlayer.ePlayerStates.PS_Ready) {
         break;
       }
       yield return null;

@@ -38,6 +38,8 @@ public class GameMusic : MonoBehaviour {
 			{
 				AudioController.PlayMusicPlaylist();
 				musicPlaying = true;
+				currentMusic = AudioController.GetCurrentMusic();
+				StartCoroutine(waitForMusicEnd());
 				Debug.Log(currentMusic.name);
 			}
 		}

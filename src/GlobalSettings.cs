@@ -36,8 +36,8 @@ public class GlobalSettings : MonoBehaviour {
 
 	public void LoadSettings()
 	{
-		settings = ExcelReader.ReadXLS("/Resources/Stats/Settings/GlobalSettings"+statsSheet+".xls",1);
-		cameraSettings = ExcelReader.ReadXLS("/Resources/Stats/Settings/CameraSettings"+statsSheet+".xls", 1);
+		settings = ExcelReader.ReadXLS("/Resources/Stats/Settings/GlobalSettings"+statsSheet+".xls",1f);
+		cameraSettings = ExcelReader.ReadXLS("/Resources/Stats/Settings/CameraSettings"+statsSheet+".xls", 1f);
 		
 		if(debug){
 			for(int i = 0; i < settings.GetLength(0); i++){

@@ -1,0 +1,14 @@
+/*
+ * Added to debris that a blast or a collapse frees. Five seconds later it removes the object's
+ * Rigidbody, so the piece lies still and later blasts leave it alone, then removes itself.
+ */
+using UnityEngine;
+using System.Collections;
+
+public class destroyRbody : MonoBehaviour {
+	IEnumerator Start() {
+		yield return new WaitForSeconds(5);
+		Destroy(rigidbody);
+		Destroy(this);
+	}
+}
