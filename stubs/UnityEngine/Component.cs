@@ -1,0 +1,66 @@
+// Stand-in for the Unity engine, headless: Component, Behaviour and MonoBehaviour.
+using System;
+using System.Collections;
+
+namespace UnityEngine {
+
+public class Component : Object {
+	public GameObject gameObject { get; internal set; }
+	public Transform transform { get { return gameObject.transform; } }
+	public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+	public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+	public bool CompareTag (string tag) { return gameObject.tag == tag; }
+
+	internal virtual void EngineTick () {}
+
+	public Component GetComponent (Type type) { return gameObject.GetComponent(type); }
+	public T GetComponent<T> () where T : Component { return gameObject.GetComponent<T>(); }
+	public Component GetComponent (string type) { return gameObject.GetComponent(type); }
+	public T[] GetComponents<T> () where T : Component { return gameObject.GetComponents<T>(); }
+	public Component[] GetComponents (Type type) { return gameObject.GetComponents(type); }
+	public T GetComponentInChildren<T> () where T : Component { return gameObject.GetComponentInChildren<T>(); }
+	public Component GetComponentInChildren (Type type) { return gameObject.GetComponentInChildren(type); }
+	public T[] GetComponentsInChildren<T> (bool includeInactive = false) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+	public Component[] GetComponentsInChildren (Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+
+	public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
+	public Collider collider { get { return gameObject.collider; } }
+	public Renderer renderer { get { return gameObject.renderer; } }
+	public Animation animation { get { return gameObject.animation; } }
+	public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
+	public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
+	public AudioSource audio { get { return gameObject.audio; } }
+
+	public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
+	public void BroadcastMessage (string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, parameter, options); }
+}
+
+public class Behaviour : Component {
+	internal bool enabledField = true, live;
+	public bool enabled {
+		get { return enabledField; }
+		set { if (enabledField == value) return; enabledField = value; Engine.Refresh(this); }
+	}
+}
+
+public class MonoBehaviour : Behaviour {
+	internal bool awoken, started;
+
+	public Coroutine StartCoroutine (IEnumerator routine) {
+		if (!gameObject.activeInHierarchy) {
+			Debug.LogWarning("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+			return null;
+		}
+		var c = new Coroutine { owner = this, routine = routine };
+		Engine.coroutines.Add(c);
+		Engine.Step(c);
+		return c;
+	}
+	public void StopCoroutine (string methodName) {
+		foreach (Coroutine c in Engine.coroutines.ToArray())
+			if (c.owner == this && c.Name == methodName) Engine.Stop(c);
+	}
+	public void StopAllCoroutines () { Engine.StopAll(this); }
+}
+
+}
