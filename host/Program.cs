@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 // The start: plays the engine's part. Builds the levels, runs the frames and feeds the pads from typed commands.
@@ -26,7 +24,6 @@ public static class Program {
 	static Dictionary<FieldInfo, object> statics;
 
 	public static void Setup () {
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
 		if (statics == null)
 			statics = typeof(GlobalSettings).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
@@ -35,7 +32,7 @@ public static class Program {
 		else
 			foreach (KeyValuePair<FieldInfo, object> f in statics)
 				f.Key.SetValue(null, Copy(f.Value));
-		Application.dataPath = FindSrc(AppContext.BaseDirectory) ?? FindSrc(Directory.GetCurrentDirectory()) ?? FindSrc(HostFolder());
+		Application.dataPath = FindSrc(AppContext.BaseDirectory) ?? FindSrc(Directory.GetCurrentDirectory());
 		Engine.SetLayerName(8, "Building");
 		Engine.SetLayerName(9, "Player");
 		Engine.SetLayerName(10, "rubble");
@@ -61,11 +58,6 @@ public static class Program {
 			if (Directory.Exists(Path.Combine(dir, "src", "Resources", "Stats")))
 				return Path.Combine(dir, "src");
 		return null;
-	}
-
-	// Where this file was built from, for a host run from elsewhere (e.g. tests built into another folder).
-	static string HostFolder ([CallerFilePath] string file = "") {
-		return Path.GetDirectoryName(file);
 	}
 
 	static void PrintLevel (string name) {
