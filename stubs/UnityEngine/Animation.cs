@@ -5,7 +5,7 @@ namespace UnityEngine {
 
 public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
 
-public enum HumanBodyBones { Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot }
+public enum HumanBodyBones { LeftFoot, RightFoot }
 
 public struct AnimatorStateInfo {
 	public int nameHash { get { return 0; } }
@@ -15,7 +15,6 @@ public struct AnimatorStateInfo {
 public class Animator : Behaviour {
 	public float speed = 1f;
 	Dictionary<string, object> values = new Dictionary<string, object>();
-	Dictionary<int, float> weights = new Dictionary<int, float>();
 
 	T Get<T> (string name) { object o; return values.TryGetValue(name, out o) && o is T ? (T)o : default(T); }
 
@@ -24,9 +23,7 @@ public class Animator : Behaviour {
 	public void SetFloat (string name, float value) { values[name] = value; }
 	public float GetFloat (string name) { return Get<float>(name); }
 	public void SetInteger (string name, int value) { values[name] = value; }
-	public int GetInteger (string name) { return Get<int>(name); }
-	public void SetLayerWeight (int layer, float weight) { weights[layer] = weight; }
-	public float GetLayerWeight (int layer) { float w; return weights.TryGetValue(layer, out w) ? w : layer == 0 ? 1 : 0; }
+	public void SetLayerWeight (int layer, float weight) { }
 	public void SetIKPosition (AvatarIKGoal goal, Vector3 position) { }
 	public void SetIKPositionWeight (AvatarIKGoal goal, float weight) { }
 	public void SetIKRotation (AvatarIKGoal goal, Quaternion rotation) { }
@@ -56,7 +53,7 @@ public class AnimationClip : Object {
 public class AnimationState {
 	public readonly string name;
 	public readonly AnimationClip clip;
-	float offset, startedAt, spd = 1f;
+	float offset, startedAt;
 	bool on;
 
 	internal AnimationState (AnimationClip clip, string name) { this.clip = clip; this.name = name; }
@@ -64,12 +61,7 @@ public class AnimationState {
 	public float length { get { return clip.length; } }
 	public bool enabled { get { Check(); return on; } }
 	public float time {
-		get { Check(); return on ? offset + (Time.time - startedAt) * spd : offset; }
 		set { offset = value; startedAt = Time.time; }
-	}
-	public float speed {
-		get { return spd; }
-		set { offset = time; startedAt = Time.time; spd = value; }
 	}
 	internal void Play () {
 		if (enabled) return;
@@ -78,7 +70,7 @@ public class AnimationState {
 	}
 	internal void Stop () { on = false; offset = 0; }
 	void Check () {
-		if (on && offset + (Time.time - startedAt) * spd >= clip.length) Stop();
+		if (on && offset + (Time.time - startedAt) >= clip.length) Stop();
 	}
 }
 

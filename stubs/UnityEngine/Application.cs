@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine, headless: Application, Resources and Screen.
-using System;
-
 namespace UnityEngine {
 
 public static class Application {
@@ -9,9 +7,8 @@ public static class Application {
 	public static string loadedLevelName { get; internal set; } = "";
 
 	public static void Quit () { quitRequested = true; }
-	public static void LoadLevel (string name) { LoadLevelAsync(name); }
 	public static AsyncOperation LoadLevelAsync (string name) {
-		var op = new AsyncOperation { level = name };
+		var op = new AsyncOperation { level = name, frame = Engine.frame };
 		Engine.loads.Add(op);
 		return op;
 	}
@@ -19,11 +16,6 @@ public static class Application {
 
 public static class Resources {
 	public static Object Load (string path) { return Engine.Asset(path); }
-	public static Object Load (string path, Type type) {
-		Object o = Engine.Asset(path);
-		if (o is GameObject && typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
-		return type.IsInstanceOfType(o) ? o : null;
-	}
 }
 
 public static class Screen {

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine, headless: Component, Behaviour and MonoBehaviour.
-using System;
 using System.Collections;
 
 namespace UnityEngine {
@@ -8,31 +7,22 @@ public class Component : Object {
 	public GameObject gameObject { get; internal set; }
 	public Transform transform { get { return gameObject.transform; } }
 	public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-	public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+	public string tag { get { return gameObject.tag; } }
 	public bool CompareTag (string tag) { return gameObject.tag == tag; }
 
 	internal virtual void EngineTick () {}
 
-	public Component GetComponent (Type type) { return gameObject.GetComponent(type); }
 	public T GetComponent<T> () where T : Component { return gameObject.GetComponent<T>(); }
-	public Component GetComponent (string type) { return gameObject.GetComponent(type); }
-	public T[] GetComponents<T> () where T : Component { return gameObject.GetComponents<T>(); }
-	public Component[] GetComponents (Type type) { return gameObject.GetComponents(type); }
 	public T GetComponentInChildren<T> () where T : Component { return gameObject.GetComponentInChildren<T>(); }
-	public Component GetComponentInChildren (Type type) { return gameObject.GetComponentInChildren(type); }
-	public T[] GetComponentsInChildren<T> (bool includeInactive = false) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-	public Component[] GetComponentsInChildren (Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+	public T[] GetComponentsInChildren<T> () where T : Component { return gameObject.GetComponentsInChildren<T>(); }
 
 	public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 	public Collider collider { get { return gameObject.collider; } }
 	public Renderer renderer { get { return gameObject.renderer; } }
 	public Animation animation { get { return gameObject.animation; } }
-	public ParticleSystem particleSystem { get { return gameObject.particleSystem; } }
-	public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
 	public AudioSource audio { get { return gameObject.audio; } }
 
-	public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
-	public void BroadcastMessage (string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, parameter, options); }
+	public void BroadcastMessage (string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
 }
 
 public class Behaviour : Component {

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-public class YieldInstruction {}
-
-public sealed class Coroutine : YieldInstruction {
+public sealed class Coroutine {
 	internal MonoBehaviour owner;
 	internal IEnumerator routine;
 	internal object wait;
@@ -20,20 +18,20 @@ public sealed class Coroutine : YieldInstruction {
 	}
 }
 
-public sealed class WaitForSeconds : YieldInstruction {
+public sealed class WaitForSeconds {
 	internal float seconds;
 	public WaitForSeconds (float seconds) { this.seconds = seconds; }
 }
 
-public sealed class WaitForFixedUpdate : YieldInstruction {}
+public sealed class WaitForFixedUpdate {}
 
-public sealed class WaitForEndOfFrame : YieldInstruction {}
+public sealed class WaitForEndOfFrame {}
 
-public class AsyncOperation : YieldInstruction {
+public class AsyncOperation {
 	internal string level;
+	internal int frame;	// asked for in this frame; the level opens at the end of a later one
 	public bool allowSceneActivation = true;
 	public bool isDone { get; internal set; }
-	public float progress { get { return isDone ? 1f : 0.9f; } }
 }
 
 }

@@ -4,9 +4,8 @@ using System;
 namespace UnityEngine {
 
 public static class Debug {
-	public static void Log (object message) { Console.Out.WriteLine(message); }
+	public static void Log (object message) { Console.Out.WriteLine(message ?? "Null"); }
 	public static void LogWarning (object message) { Console.Out.WriteLine(message); }
-	public static void LogError (object message) { Console.Out.WriteLine(message); }
 	public static void DrawRay (Vector3 start, Vector3 dir) {}
 	public static void DrawRay (Vector3 start, Vector3 dir, Color color) {}
 }

@@ -61,13 +61,12 @@ public static class Engine {
 		LevelOpened = null;
 		Input.Clear();
 		Physics.Reset();
+		Random.Seed(12345);
 		Application.quitRequested = false;
 		Application.loadedLevelName = "";
 		Array.Clear(LayerMask.names, 0, 32);
 		LayerMask.names[0] = "Default";
 	}
-
-	public static void RunFrames (int n) { for (int i = 0; i < n; i++) RunFrame(); }
 
 	public static void RunFrame () {
 		frame++;
@@ -102,7 +101,7 @@ public static class Engine {
 			foreach (var d in now) DestroyNow(d.Key);
 		}
 		AsyncOperation op = loads.FirstOrDefault();
-		if (op != null && op.allowSceneActivation) {
+		if (op != null && op.allowSceneActivation && op.frame < frame) {
 			LoadLevel(op.level);
 			op.isDone = true;
 		}

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 public sealed class GameObject : Object {
 	internal List<Component> components = new List<Component>();
 	internal bool asset, ready;
@@ -14,7 +12,6 @@ public sealed class GameObject : Object {
 	public bool activeSelf { get; internal set; }
 	public Transform transform { get; private set; }
 
-	public GameObject () : this("New Game Object") {}
 	public GameObject (string name) {
 		this.name = name;
 		activeSelf = true;
@@ -43,8 +40,6 @@ public sealed class GameObject : Object {
 		SetActive(state);
 	}
 
-	public bool CompareTag (string tag) { return this.tag == tag; }
-
 	public static GameObject Find (string name) {
 		foreach (GameObject go in Engine.objects)
 			if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
@@ -61,8 +56,7 @@ public sealed class GameObject : Object {
 
 	public Component AddComponent (Type t) {
 		foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
-			foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+			if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 		Component c = Attach(t);
 		Engine.Refresh(c);
 		return c;
@@ -75,20 +69,19 @@ public sealed class GameObject : Object {
 		return null;
 	}
 	public T GetComponent<T> () where T : Component { return (T)GetComponent(typeof(T)); }
-	public Component GetComponent (string type) { return GetComponent(Engine.FindType(type)); }
-	public Component[] GetComponents (Type t) { return Collect(t, false, false); }
+	public Component[] GetComponents (Type t) { return Collect(t, false); }
 	public T[] GetComponents<T> () where T : Component { return (T[])GetComponents(typeof(T)); }
 	public Component GetComponentInChildren (Type t) {
-		Component[] all = Collect(t, true, false);
+		Component[] all = Collect(t, true);
 		return all.Length > 0 ? all[0] : null;
 	}
 	public T GetComponentInChildren<T> () where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-	public Component[] GetComponentsInChildren (Type t, bool includeInactive = false) { return Collect(t, true, includeInactive); }
-	public T[] GetComponentsInChildren<T> (bool includeInactive = false) where T : Component { return (T[])GetComponentsInChildren(typeof(T), includeInactive); }
+	public Component[] GetComponentsInChildren (Type t) { return Collect(t, true); }
+	public T[] GetComponentsInChildren<T> () where T : Component { return (T[])GetComponentsInChildren(typeof(T)); }
 
-	Component[] Collect (Type t, bool children, bool inactive) {
+	Component[] Collect (Type t, bool children) {
 		var found = new List<Component>();
-		Gather(t, children, inactive || !children, found);
+		Gather(t, children, !children, found);
 		Array a = Array.CreateInstance(t, found.Count);
 		for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
 		return (Component[])a;
@@ -107,12 +100,12 @@ public sealed class GameObject : Object {
 	public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 	public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-	public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
+	public void SendMessage (string methodName, object value) {
 		if (!activeInHierarchy) return;
 		foreach (Component c in components.ToArray())
 			if (c is MonoBehaviour) Engine.Call((MonoBehaviour)c, methodName, value);
 	}
-	public void BroadcastMessage (string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
+	public void BroadcastMessage (string methodName, object parameter) {
 		SendMessage(methodName, parameter);
 		foreach (Transform ch in transform.children.ToArray()) ch.gameObject.BroadcastMessage(methodName, parameter);
 	}

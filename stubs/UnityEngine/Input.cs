@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-public enum KeyCode { None = 0, Space = 32, E = 101 }
+public enum KeyCode { Space = 32, E = 101 }
 
 public static class Input {
 	static HashSet<string> held = new HashSet<string>(), now = new HashSet<string>(), before = new HashSet<string>();

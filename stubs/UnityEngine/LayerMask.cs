@@ -11,7 +11,6 @@ public struct LayerMask {
 	public static implicit operator LayerMask (int mask) { return new LayerMask { value = mask }; }
 
 	public static int NameToLayer (string layerName) { return Array.IndexOf(names, layerName); }
-	public static string LayerToName (int layer) { return names[layer] ?? ""; }
 }
 
 }

@@ -7,41 +7,24 @@ public struct Vector2 {
 	public float x, y;
 	public Vector2 (float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero { get { return new Vector2(0, 0); } }
-	public static Vector2 one { get { return new Vector2(1, 1); } }
 	public static Vector2 up { get { return new Vector2(0, 1); } }
-	public static Vector2 right { get { return new Vector2(1, 0); } }
-	public float sqrMagnitude { get { return x * x + y * y; } }
 	public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 	public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 	public static float Dot (Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 	public static float Angle (Vector2 a, Vector2 b) {
 		return (float)Math.Acos(Mathf.Clamp(Dot(a.normalized, b.normalized), -1, 1)) * Mathf.Rad2Deg;
 	}
-	public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-	public static Vector2 operator - (Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-	public static Vector2 operator - (Vector2 a) { return new Vector2(-a.x, -a.y); }
-	public static Vector2 operator * (Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-	public static Vector2 operator * (float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 	public static Vector2 operator / (Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-	public static bool operator == (Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
-	public static bool operator != (Vector2 a, Vector2 b) { return !(a == b); }
-	public static implicit operator Vector3 (Vector2 v) { return new Vector3(v.x, v.y, 0); }
-	public static implicit operator Vector2 (Vector3 v) { return new Vector2(v.x, v.y); }
-	public override bool Equals (object o) { return o is Vector2 && x.Equals(((Vector2)o).x) && y.Equals(((Vector2)o).y); }
-	public override int GetHashCode () { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-	public override string ToString () { return string.Format("({0:F1}, {1:F1})", x, y); }
 }
 
 public struct Vector3 {
 	public float x, y, z;
 	public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-	public Vector3 (float x, float y) { this.x = x; this.y = y; z = 0; }
 	public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 	public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 	public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 	public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 	public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-	public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 	public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 	public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 	public float this [int i] {
@@ -81,10 +64,6 @@ public struct Vector3 {
 	public static Vector3 operator / (Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 	public static bool operator == (Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
 	public static bool operator != (Vector3 a, Vector3 b) { return !(a == b); }
-	public override bool Equals (object o) {
-		return o is Vector3 && x.Equals(((Vector3)o).x) && y.Equals(((Vector3)o).y) && z.Equals(((Vector3)o).z);
-	}
-	public override int GetHashCode () { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 	public override string ToString () { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 }
 
@@ -118,7 +97,6 @@ public struct Quaternion {
 			}
 			return new Vector3(Deg360(ex), Deg360(ey), Deg360(ez));
 		}
-		set { this = Euler(value); }
 	}
 	static float Deg360 (float rad) {
 		float d = rad * Mathf.Rad2Deg % 360f;
@@ -198,11 +176,6 @@ public struct Quaternion {
 		Vector3 t = 2 * Vector3.Cross(u, v);
 		return v + q.w * t + Vector3.Cross(u, t);
 	}
-	public static bool operator == (Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-	public static bool operator != (Quaternion a, Quaternion b) { return !(a == b); }
-	public override bool Equals (object o) { return o is Quaternion && this == (Quaternion)o; }
-	public override int GetHashCode () { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-	public override string ToString () { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 }
 
 public static class Mathf {
@@ -211,22 +184,13 @@ public static class Mathf {
 	public const float Deg2Rad = PI / 180f;
 	public const float Rad2Deg = 180f / PI;
 	public static float Abs (float f) { return Math.Abs(f); }
-	public static int Abs (int i) { return Math.Abs(i); }
 	public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 	public static int Clamp (int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 	public static float Clamp01 (float v) { return Clamp(v, 0, 1); }
 	public static float Sin (float f) { return (float)Math.Sin(f); }
 	public static float Cos (float f) { return (float)Math.Cos(f); }
-	public static float Sqrt (float f) { return (float)Math.Sqrt(f); }
 	public static float Min (float a, float b) { return a < b ? a : b; }
-	public static int Min (int a, int b) { return a < b ? a : b; }
-	public static float Max (float a, float b) { return a > b ? a : b; }
-	public static int Max (int a, int b) { return a > b ? a : b; }
-	public static float Sign (float f) { return f >= 0 ? 1 : -1; }
-	public static int RoundToInt (float f) { return (int)Math.Round(f); }
-	public static int FloorToInt (float f) { return (int)Math.Floor(f); }
 	public static int CeilToInt (float f) { return (int)Math.Ceiling(f); }
-	public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 }
 
 public struct Color {
@@ -234,32 +198,15 @@ public struct Color {
 	public Color (float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public Color (float r, float g, float b) : this(r, g, b, 1) { }
 	public static Color white { get { return new Color(1, 1, 1); } }
-	public static Color black { get { return new Color(0, 0, 0); } }
 	public static Color red { get { return new Color(1, 0, 0); } }
 	public static Color green { get { return new Color(0, 1, 0); } }
-	public static Color blue { get { return new Color(0, 0, 1); } }
 	public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
-	public static Color clear { get { return new Color(0, 0, 0, 0); } }
-	public static Color Lerp (Color x, Color y, float t) {
-		t = Mathf.Clamp01(t);
-		return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-	}
-	public static Color operator * (Color c, float d) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
-	public static Color operator * (Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
-	public static bool operator == (Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
-	public static bool operator != (Color x, Color y) { return !(x == y); }
-	public override bool Equals (object o) { return o is Color && this == (Color)o; }
-	public override int GetHashCode () { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
 	public override string ToString () { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 }
 
 public static class Random {
 	static System.Random rng = new System.Random(12345);
-	static int current = 12345;
-	public static int seed {
-		get { return current; }
-		set { current = value; rng = new System.Random(value); }
-	}
+	internal static void Seed (int seed) { rng = new System.Random(seed); }
 	public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
 	public static float Range (float min, float max) { return min + (max - min) * value; }
 	public static int Range (int min, int max) { return max <= min ? min : rng.Next(min, max); }
@@ -276,23 +223,21 @@ public static class Random {
 public struct Ray {
 	Vector3 o, d;
 	public Ray (Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-	public Vector3 origin { get { return o; } set { o = value; } }
-	public Vector3 direction { get { return d; } set { d = value.normalized; } }
+	public Vector3 origin { get { return o; } }
+	public Vector3 direction { get { return d; } }
 	public Vector3 GetPoint (float distance) { return o + d * distance; }
-	public override string ToString () { return "Origin: " + o + ", Dir: " + d; }
 }
 
 public struct Bounds {
 	Vector3 c, e;
 	public Bounds (Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
 	public Vector3 center { get { return c; } set { c = value; } }
-	public Vector3 size { get { return e * 2; } set { e = value * 0.5f; } }
-	public Vector3 extents { get { return e; } set { e = value; } }
+	public Vector3 size { get { return e * 2; } }
+	public Vector3 extents { get { return e; } }
 	public Vector3 min { get { return c - e; } }
 	public Vector3 max { get { return c + e; } }
 	public bool Intersects (Bounds o) {
 		return Math.Abs(c.x - o.c.x) <= e.x + o.e.x && Math.Abs(c.y - o.c.y) <= e.y + o.e.y && Math.Abs(c.z - o.c.z) <= e.z + o.e.z;
 	}
-	public override string ToString () { return "Center: " + c + ", Extents: " + e; }
 }
 }

@@ -8,11 +8,9 @@ public class NavMeshAgent : Behaviour {
 	bool hasPath, stopped;
 
 	public Vector3 destination {
-		get { return target; }
 		set { SetDestination(value); }
 	}
 	public bool SetDestination (Vector3 target) { this.target = target; hasPath = true; return true; }
-	public void Stop () { stopped = true; }
 	public void Stop (bool stopUpdates) { stopped = true; }
 	public void Resume () { stopped = false; }
 

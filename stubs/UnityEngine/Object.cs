@@ -7,8 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 
-[Flags]
-public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+public enum HideFlags { HideAndDontSave = 13 }
 
 public class Object {
 	string nameField = "";
@@ -48,7 +47,6 @@ public class Object {
 	public static void Destroy (Object obj) { Destroy(obj, 0f); }
 	public static void Destroy (Object obj, float t) { if (obj) Engine.destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
 	public static void DestroyObject (Object obj) { Destroy(obj, 0f); }
-	public static void DestroyObject (Object obj, float t) { Destroy(obj, t); }
 	public static void DestroyImmediate (Object obj) { Engine.DestroyNow(obj); }
 
 	public static Object FindObjectOfType (Type type) {

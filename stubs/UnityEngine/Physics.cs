@@ -5,18 +5,16 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 
-public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
 [Flags]
 public enum RigidbodyConstraints {
-	None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-	FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-	FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+	None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112
 }
 
 public class Rigidbody : Component {
-	public Vector3 velocity, angularVelocity;
-	public float mass = 1, drag = 0, angularDrag = 0.05f;
+	public Vector3 velocity;
+	public float mass = 1, angularDrag = 0.05f;
 	public bool useGravity = true, isKinematic;
 	public RigidbodyConstraints constraints;
 	internal Vector3 pending;	// velocity change waiting for the next step
@@ -30,10 +28,10 @@ public class Rigidbody : Component {
 		pending += dv;
 		load += dv.magnitude * m / dt;
 	}
-	public void AddRelativeForce (Vector3 force, ForceMode mode = ForceMode.Force) {
+	public void AddRelativeForce (Vector3 force, ForceMode mode) {
 		AddForce(transform.rotation * force, mode);
 	}
-	public void AddExplosionForce (float force, Vector3 position, float radius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force) {
+	public void AddExplosionForce (float force, Vector3 position, float radius, float upwardsModifier = 0) {
 		Collider c = GetComponent<Collider>();
 		Vector3 at = c ? c.bounds.center : transform.position;
 		Vector3 near = c ? Physics.Closest(c.bounds, position) : at;
@@ -41,14 +39,9 @@ public class Rigidbody : Component {
 		if (radius > 0 && d > radius) return;
 		Vector3 dir = (at - (position - Vector3.up * upwardsModifier)).normalized;
 		if (dir == Vector3.zero) dir = Vector3.up;
-		AddForce(dir * (radius > 0 ? force * (1 - d / radius) : force), mode);
+		AddForce(dir * (radius > 0 ? force * (1 - d / radius) : force));
 	}
-	public void AddTorque (Vector3 torque, ForceMode mode = ForceMode.Force) {
-		if (isKinematic) return;
-		float m = mass > 0 ? mass : 1;
-		angularVelocity += mode == ForceMode.Force ? torque / m * Time.fixedDeltaTime : mode == ForceMode.Acceleration ? torque * Time.fixedDeltaTime
-			: mode == ForceMode.Impulse ? torque / m : torque;
-	}
+	public void AddTorque (Vector3 torque, ForceMode mode) { }
 }
 
 public class Collider : Component {
@@ -57,6 +50,7 @@ public class Collider : Component {
 	public bool enabled { get { return on; } set { on = value; } }
 	internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
 	internal virtual Vector3 LocalSize { get { return Vector3.one; } }
+	internal virtual bool Round { get { return false; } }
 	public Rigidbody attachedRigidbody {
 		get {
 			for (Transform t = transform; t != null; t = t.parent) {
@@ -66,12 +60,18 @@ public class Collider : Component {
 			return null;
 		}
 	}
-	// world box: the local box scaled, turned and placed, then boxed along the world axes
+	// world box: the local box scaled, turned and placed, then boxed along the world axes; a round collider
+	// (sphere, capsule) is its axis segment grown by its radius, so turning it about that axis keeps its box
 	public Bounds bounds {
 		get {
 			Transform t = transform;
 			Vector3 e = Vector3.Scale(LocalSize * 0.5f, t.lossyScale);
 			Quaternion q = t.rotation;
+			if (Round) {
+				float r = Math.Max(Math.Abs(e.x), Math.Abs(e.z));
+				Vector3 a = q * new Vector3(0, Math.Max(0, Math.Abs(e.y) - r), 0);
+				return new Bounds(t.TransformPoint(LocalCenter), new Vector3(Math.Abs(a.x) + r, Math.Abs(a.y) + r, Math.Abs(a.z) + r) * 2);
+			}
 			Vector3 ax = q * new Vector3(e.x, 0, 0), ay = q * new Vector3(0, e.y, 0), az = q * new Vector3(0, 0, e.z);
 			Vector3 w = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x), Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y),
 				Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
@@ -87,19 +87,18 @@ public class BoxCollider : Collider {
 }
 
 public class SphereCollider : Collider {
-	public Vector3 center;
 	public float radius = 0.5f;
-	internal override Vector3 LocalCenter { get { return center; } }
 	internal override Vector3 LocalSize { get { return Vector3.one * radius * 2; } }
+	internal override bool Round { get { return true; } }
 }
 
 public class CapsuleCollider : Collider {
 	public Vector3 center;
 	public float radius = 0.5f, height = 2;
-	public int direction = 1;
 	internal override Vector3 LocalCenter { get { return center; } }
+	internal override bool Round { get { return true; } }
 	internal override Vector3 LocalSize {
-		get { Vector3 s = Vector3.one * radius * 2; s[direction] = Math.Max(height, radius * 2); return s; }
+		get { Vector3 s = Vector3.one * radius * 2; s.y = Math.Max(height, radius * 2); return s; }
 	}
 }
 
@@ -111,14 +110,13 @@ public class Joint : Component {
 public class CharacterJoint : Joint { }
 
 public struct ContactPoint {
-	public Vector3 point, normal;
+	public Vector3 normal;
 }
 
 public class Collision {
 	public Rigidbody rigidbody { get; internal set; }
 	public Collider collider { get; internal set; }
 	public ContactPoint[] contacts { get; internal set; }
-	public Transform transform { get { return rigidbody ? rigidbody.transform : collider.transform; } }
 	public GameObject gameObject { get { return rigidbody ? rigidbody.gameObject : collider.gameObject; } }
 }
 
@@ -126,8 +124,6 @@ public struct RaycastHit {
 	public Vector3 point, normal;
 	public float distance;
 	public Collider collider;
-	public Transform transform { get { return collider ? collider.transform : null; } }
-	public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
 }
 
 public static class Physics {
@@ -149,7 +145,7 @@ public static class Physics {
 		touching.Clear();
 	}
 
-	public static void IgnoreCollision (Collider a, Collider b, bool ignore = true) {
+	public static void IgnoreCollision (Collider a, Collider b, bool ignore) {
 		if (ignore) ignored.Add(Pair(a, b)); else ignored.Remove(Pair(a, b));
 	}
 
@@ -170,7 +166,7 @@ public static class Physics {
 			if ((Closest(c.bounds, position) - position).sqrMagnitude <= radius * radius) hits.Add(c);
 		return hits.ToArray();
 	}
-	public static bool CheckSphere (Vector3 position, float radius, int layerMask = -1) {
+	public static bool CheckSphere (Vector3 position, float radius, int layerMask) {
 		return OverlapSphere(position, radius, layerMask).Length > 0;
 	}
 
@@ -197,7 +193,7 @@ public static class Physics {
 		dist = tmin;
 		return tmin <= tmax && tmin >= 0;
 	}
-	public static RaycastHit[] RaycastAll (Ray ray, float distance = Mathf.Infinity, int layerMask = -1) {
+	public static RaycastHit[] RaycastAll (Ray ray, float distance, int layerMask) {
 		var hits = new List<RaycastHit>();
 		foreach (Collider c in Live(layerMask)) {
 			float d;
@@ -208,12 +204,12 @@ public static class Physics {
 		hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 		return hits.ToArray();
 	}
-	public static bool Raycast (Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -1) {
+	public static bool Raycast (Ray ray, out RaycastHit hitInfo, float distance, int layerMask) {
 		RaycastHit[] all = RaycastAll(ray, distance, layerMask);
 		hitInfo = all.Length > 0 ? all[0] : new RaycastHit();
 		return all.Length > 0;
 	}
-	public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = -1) {
+	public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask = -1) {
 		return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 	}
 
@@ -263,8 +259,6 @@ public static class Physics {
 			}
 			Vector3 v = b.velocity + dv;
 			if (b.useGravity) v += gravity * dt;
-			v *= Math.Max(0, 1 - b.drag * dt);
-			b.angularVelocity *= Math.Max(0, 1 - b.angularDrag * dt);
 			if ((b.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
 			if ((b.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
 			if ((b.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
@@ -311,7 +305,7 @@ public static class Physics {
 	// the normal points from the other collider toward this one
 	static Collision Hit (Collider other, Collider self) {
 		Bounds a = self.bounds, b = other.bounds;
-		var cp = new ContactPoint { normal = Axis(a, b), point = Closest(b, a.center) };
+		var cp = new ContactPoint { normal = Axis(a, b) };
 		return new Collision { collider = other, rigidbody = other.attachedRigidbody, contacts = new[] { cp } };
 	}
 
@@ -333,7 +327,8 @@ public static class Physics {
 		var own = new List<int>();
 		var others = new List<int>();
 		for (int i = 0; i < cols.Count; i++) {
-			if (body[i] == b) own.Add(i);
+			// a jointed body under b (a ragdoll limb) moves with b, so its colliders hold b up too
+			if (body[i] == b || body[i] && body[i].GetComponent<Joint>() && Related(body[i].transform.parent, b.transform)) own.Add(i);
 			else if (!cols[i].isTrigger && !Related(cols[i].transform, b.transform)) others.Add(i);
 		}
 		Vector3 total = v * dt;

@@ -44,16 +44,8 @@ public class SkinnedMeshRenderer : Renderer { }
 public class TrailRenderer : Renderer { }
 
 public class LineRenderer : Renderer {
-	Vector3[] points = new Vector3[0];
-	public float startWidth = 1f, endWidth = 1f;
-	public Color startColor = Color.white, endColor = Color.white;
-
-	public void SetVertexCount (int count) { points = new Vector3[count]; }
-	public void SetPosition (int index, Vector3 position) { points[index] = position; }
-	public void SetWidth (float start, float end) { startWidth = start; endWidth = end; }
-	public void SetColors (Color start, Color end) { startColor = start; endColor = end; }
-	public int positionCount { get { return points.Length; } }
-	public Vector3 GetPosition (int index) { return points[index]; }
+	public void SetVertexCount (int count) { }
+	public void SetPosition (int index, Vector3 position) { }
 }
 
 public class MeshFilter : Component {
@@ -64,29 +56,9 @@ public class Mesh : Object {
 	public Vector3[] vertices = new Vector3[0];
 	public int[] triangles = new int[0];
 	public Vector2[] uv = new Vector2[0];
-	public Vector3[] normals = new Vector3[0];
-	public Bounds bounds;
 
-	public void RecalculateNormals () {
-		Vector3[] n = new Vector3[vertices.Length];
-		for (int i = 0; i + 2 < triangles.Length; i += 3) {
-			int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-			Vector3 f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-			n[a] += f; n[b] += f; n[c] += f;
-		}
-		for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-		normals = n;
-	}
-
-	public void RecalculateBounds () {
-		if (vertices.Length == 0) { bounds = new Bounds(); return; }
-		Vector3 lo = vertices[0], hi = vertices[0];
-		foreach (Vector3 v in vertices) {
-			lo = new Vector3(Mathf.Min(lo.x, v.x), Mathf.Min(lo.y, v.y), Mathf.Min(lo.z, v.z));
-			hi = new Vector3(Mathf.Max(hi.x, v.x), Mathf.Max(hi.y, v.y), Mathf.Max(hi.z, v.z));
-		}
-		bounds = new Bounds((lo + hi) * 0.5f, hi - lo);
-	}
+	public void RecalculateNormals () { }
+	public void RecalculateBounds () { }
 }
 
 public class Material : Object {
@@ -123,7 +95,6 @@ public class MovieTexture : Texture {
 		playing = true;
 		startedAt = Time.time;
 	}
-	public void Stop () { playing = false; }
 	public bool isPlaying { get { return playing && (loop || Time.time < startedAt + duration); } }
 }
 }

@@ -5,7 +5,6 @@ public static class Time {
 	public static float deltaTime { get { return 0.02f; } }
 	public static float fixedDeltaTime { get { return 0.02f; } }
 	public static float time { get { return Engine.frame * 0.02f; } }
-	public static int frameCount { get { return Engine.frame; } }
 }
 
 }

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine, headless: Transform (hierarchy, local and world placement).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
 
 public enum Space { World, Self }
 
-public class Transform : Component, IEnumerable {
+public class Transform : Component {
 	public Vector3 localPosition;
 	public Quaternion localRotation = Quaternion.identity;
 	public Vector3 localScale = Vector3.one;
@@ -31,10 +30,6 @@ public class Transform : Component, IEnumerable {
 			if (was != gameObject.activeInHierarchy) Engine.ActiveChanged(gameObject);
 		}
 	}
-	public Transform root { get { return parentField is null ? this : parentField.root; } }
-	public int childCount { get { return children.Count; } }
-	public Transform GetChild (int index) { return children[index]; }
-	public IEnumerator GetEnumerator () { return children.ToArray().GetEnumerator(); }
 	public Transform Find (string name) {
 		foreach (Transform t in children) if (t.name == name) return t;
 		return null;
@@ -51,8 +46,6 @@ public class Transform : Component, IEnumerable {
 	public Vector3 lossyScale {
 		get { Vector3 p = parentField is null ? Vector3.one : parentField.lossyScale; return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z); }
 	}
-	public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-	public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 	public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 	public Vector3 up { get { return rotation * Vector3.up; } }
 	public Vector3 right { get { return rotation * Vector3.right; } }
@@ -74,10 +67,8 @@ public class Transform : Component, IEnumerable {
 	public void Translate (Vector3 translation, Transform relativeTo) {
 		position += relativeTo ? relativeTo.TransformDirection(translation) : translation;
 	}
-	public void Rotate (Vector3 eulerAngles, Space relativeTo = Space.Self) {
-		Quaternion q = Quaternion.Euler(eulerAngles);
-		if (relativeTo == Space.Self) localRotation = localRotation * q;
-		else rotation = q * rotation;
+	public void Rotate (Vector3 eulerAngles) {
+		localRotation = localRotation * Quaternion.Euler(eulerAngles);
 	}
 	public void RotateAround (Vector3 point, Vector3 axis, float angle) {
 		Quaternion q = Quaternion.AngleAxis(angle, axis);
