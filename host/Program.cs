@@ -108,15 +108,26 @@ public static class Program {
 		if (shown) {
 			string pad = new string(' ', 2 * depth);
 			Transform p = go.transform.parent;
-			Console.WriteLine(pad + (p != null && !p.name.Contains(text) ? p.name + "/" : "") + go.name + " " + Value(go.transform.position));
+			Console.WriteLine(pad + (p != null && !p.name.Contains(text) ? p.name + "/" : "") + go.name + " " + Value(go.transform.position) + Pose(go.transform));
 			foreach (Component c in go.GetComponents<Component>())
 				if (c != null && c.GetType().Assembly != typeof(GameObject).Assembly)
 					Console.WriteLine(pad + "  " + c.GetType().Name + (c is Behaviour && !((Behaviour)c).enabled ? " (off)" : "") + ":"
 						+ Fields(c, c.GetType(), BindingFlags.Public | BindingFlags.Instance));
+			Renderer r = go.GetComponent<Renderer>();
+			if (r != null)
+				Console.WriteLine(pad + "  " + r.GetType().Name + (r.enabled ? "" : " (off)") + ": materials=" + Value(r.sharedMaterials));
+			AudioSource au = go.GetComponent<AudioSource>();
+			if (au != null)
+				Console.WriteLine(pad + "  AudioSource: volume=" + Value(au.volume));
 		}
 		foreach (GameObject child in all)
 			if (child.transform.parent == go.transform)
 				Show(child, all, text, shown ? depth + 1 : depth);
+	}
+
+	// how it is turned and scaled, where that is not plain
+	static string Pose (Transform t) {
+		return (t.rotation.eulerAngles == Vector3.zero ? "" : " rot " + Value(t.rotation.eulerAngles)) + (t.localScale == Vector3.one ? "" : " scale " + Value(t.localScale));
 	}
 
 	// Public fields and properties, those of the engine's own classes left out.
@@ -151,7 +162,7 @@ public static class Program {
 		}
 		Array a = v as Array;
 		if (a != null)
-			return a.Rank == 1 && a.Length <= 4 ? "[" + string.Join(", ", a.Cast<object>().Select(Value)) + "]"
+			return a.Length <= 40 ? "[" + string.Join(", ", a.Cast<object>().Select(Value)) + "]"
 				: a.GetType().GetElementType().Name + "[" + string.Join(",", Enumerable.Range(0, a.Rank).Select(a.GetLength)) + "]";
 		string s = v.ToString();
 		return s == v.GetType().FullName ? v.GetType().Name : s;
