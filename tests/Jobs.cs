@@ -42,6 +42,12 @@ public class Jobs {
 		Assert.Equal("Opening", Application.loadedLevelName);
 		Frames(30);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
+		foreach (string key in new[] { "p1A", "p2B" }) {
+			Setup();
+			Frames(2);
+			Tap(key);
+			Assert.Equal("MainMenu", Application.loadedLevelName);
+		}
 	}
 
 	[Fact]
@@ -54,8 +60,12 @@ public class Jobs {
 		Assert.False(t.startBtn[1].activeSelf);
 		Stick("p1Vertical1", -1);
 		Assert.True(t.tutorialBtn[1].activeSelf);
-		Stick("p2Vertical1", 1);
-		Stick("p2Vertical1", 1);
+		Stick("p2Vertical1", -1);
+		Assert.True(t.creditsBtn[1].activeSelf);
+		Stick("p2Vertical1", -1);
+		Assert.True(t.exitBtn[1].activeSelf);
+		Stick("p1Vertical1", -1);
+		Assert.True(t.startBtn[1].activeSelf);
 		Stick("p1Vertical1", 1);
 		Assert.True(t.exitBtn[1].activeSelf);
 		Run("press p1X", "frames 2");
@@ -82,6 +92,15 @@ public class Jobs {
 		Assert.NotNull(Obj("musicHover"));
 		Stick("p1Vertical1", -1);
 		Assert.NotNull(Obj("sfxHover"));
+		Tap("p1A");
+		Frames(30);
+		before = GlobalSettings.sfxVolume;
+		Run("axis p1Horizontal1 -1", "frames 40", "axis p1Horizontal1 0", "frames 2");
+		Assert.True(GlobalSettings.sfxVolume < before - 0.05f);
+		Assert.Equal(GlobalSettings.musicVolume, Obj("musicSlider").GetComponent<UISlider>().sliderValue);
+		Tap("p1B");
+		Assert.Equal(GlobalSettings.sfxVolume * GlobalSettings.sfxVolume, Obj("Back").audio.volume, 4);
+		Frames(30);
 		Stick("p1Vertical1", -1);
 		Assert.NotNull(Obj("backHover"));
 		Tap("p1A");
@@ -100,13 +119,17 @@ public class Jobs {
 		Frames(40);
 		Stick("p1Horizontal1", 1);
 		Assert.Equal("loadingscreen2", bg.spriteName);
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < 4; i++)
 			Stick("p1Horizontal1", 1);
+		Assert.Equal("loadingscreen6", bg.spriteName);
+		Tap("p1A");
+		Frames(10);
 		Assert.Equal("loadingscreen1", bg.spriteName);
 		Stick("p1Horizontal1", -1);
 		Assert.True(m.backBtn[1].activeSelf);
 		Assert.Equal("loadingscreen1", bg.spriteName);
-		Stick("p1Horizontal1", -1);
+		Tap("p1X");
+		Frames(10);
 		Assert.Equal("loadingscreen6", bg.spriteName);
 		Stick("p1Vertical1", -1);
 		Assert.True(m.exitBtn[1].activeSelf);
@@ -153,9 +176,9 @@ public class Jobs {
 		Assert.Equal(1, p2.materialNum);
 		Stick("p2Horizontal1", -1);
 		Assert.Contains("RandomObj", p2.selectObj.name);
-		float turn = Obj("p1Stand").transform.eulerAngles.y;
+		float turn = Obj("p1Stand").transform.rotation.eulerAngles.y;
 		Run("axis p1Horizontal2 1", "frames 10", "axis p1Horizontal2 0", "frames 1");
-		Assert.NotEqual(turn, Obj("p1Stand").transform.eulerAngles.y);
+		Assert.NotEqual(turn, Obj("p1Stand").transform.rotation.eulerAngles.y);
 		Tap("p1A");
 		Tap("p2A");
 		Frames(15);
@@ -166,7 +189,7 @@ public class Jobs {
 		Tap("p2A");
 		Frames(170);
 		Assert.Equal("Robot", GlobalSettings.p1Character);
-		Assert.Equal(2, GlobalSettings.p1CharMat);
+		Assert.Equal(new[] { 2, 1 }, new[] { GlobalSettings.p1CharMat, GlobalSettings.p2CharMat });
 		Assert.Contains(GlobalSettings.p2Character, new[] { "Robot", "Yeti" });
 		Frames(3);
 		Assert.Equal("City", Application.loadedLevelName);
@@ -243,14 +266,14 @@ public class Jobs {
 		Vector3 a = p1.transform.position;
 		Run("axis p1Horizontal1 -1", "frames 30", "axis p1Horizontal1 0", "frames 1");
 		Assert.True(a.x - p1.transform.position.x > 1.5f);
-		Assert.InRange(p1.transform.eulerAngles.y, 260, 280);
+		Assert.InRange(p1.transform.rotation.eulerAngles.y, 260, 280);
 		a = p1.transform.position;
 		Run("press p1A", "frames 1", "release p1A");
 		Assert.False(p1.canJump);
 		float top = a.y;
 		for (int i = 0; i < 30; i++) {
 			Frames(1);
-			top = Mathf.Max(top, p1.transform.position.y);
+			top = System.Math.Max(top, p1.transform.position.y);
 		}
 		Assert.True(top - a.y > 1);
 		Frames(60);
@@ -359,6 +382,7 @@ public class Jobs {
 		Assert.True(mesh == null);
 		Assert.True(b.wreck.activeSelf);
 		Assert.Equal(1, ThreatAI.destructCount);
+		Assert.True(Obj("board").rigidbody.isKinematic);
 		Frames(60);
 		Assert.Contains(Object.FindObjectsOfType(typeof(peopleAI)), o => ((peopleAI)o).gameObject.activeInHierarchy);
 	}
@@ -400,7 +424,7 @@ public class Jobs {
 		Assert.False(stop.stop);
 		Assert.True(cross.stop);
 		Assert.Null(stop.car);
-		Assert.Equal(next, car.waypoint);
+		Assert.Same(next, car.waypoint);
 		Assert.False(car.isStopped);
 		Frames(100);
 		Assert.True(car.transform.position.x > stop.transform.position.x + 1);
@@ -412,10 +436,11 @@ public class Jobs {
 		UnitPlayer p1 = P(1), p2 = P(2);
 		Frames(30);
 		Assert.Null(Find<helicopterController>());
+		p2.TakeDamage(200, p2.transform, 0, false, 0);
 		ThreatAI.destructCount = 1;
 		Frames(3);
 		helicopterController flock = Find<helicopterController>();
-		Assert.Equal((p1.health > p2.health ? p1 : p2).transform, flock.target);
+		Assert.Same(p1.transform, flock.target);
 		Assert.Equal(flock.flockSize, flock.GetComponentsInChildren<Helicopter>().Length);
 		float h = flock.target.GetComponent<UnitPlayer>().health;
 		Frames(300);
@@ -444,7 +469,12 @@ public class Jobs {
 		Assert.False(GUIBehavior.p2WinnerSprite.enabled);
 		Frames(250);
 		Assert.Equal("CS_GameOver", Get(Camera.main.GetComponent<CameraBehavior>(), "eCurrentState").ToString());
-		Assert.InRange(Vector3.Distance(Camera.main.transform.position, p1.transform.position), 10, 30);
+		Vector3 c = Camera.main.transform.position;
+		float d = Vector3.Distance(c, p1.transform.position);
+		Assert.InRange(d, 10, 30);
+		Frames(10);
+		Assert.NotEqual(c, Camera.main.transform.position);
+		Assert.Equal(d, Vector3.Distance(Camera.main.transform.position, p1.transform.position), 2);
 		Run("press space", "frames 3", "release space", "frames 2");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.NotNull(Find<CharacterMenu>());
@@ -476,14 +506,16 @@ public class Jobs {
 		for (int i = 0; i < 60; i++) {
 			Frames(1);
 			low = Mathf.Min(low, sign.localScale.x);
-			high = Mathf.Max(high, sign.localScale.x);
+			high = System.Math.Max(high, sign.localScale.x);
 		}
 		Assert.True(low < 2.3f && high > 2.8f);
 		gasStation g = Find<gasStation>();
 		for (int i = 0; i < 3; i++)
 			g.swap();
+		Quaternion r = cam.transform.rotation;
 		Frames(1);
 		Assert.True(shake.Shaking);
+		Assert.True(Quaternion.Angle(r, cam.transform.rotation) > 1);
 		Frames(60);
 		Assert.False(shake.Shaking);
 		Frames((int)(sparks.particleSystem.duration * 50));
@@ -504,5 +536,6 @@ public class Jobs {
 		}
 		Assert.Equal(tops.OrderBy(t => t), tops);
 		Assert.Equal(6, tops.Distinct().Count());
+		Assert.Equal(0, tongue.mesh.vertices.Min(v => v.y));
 	}
 }

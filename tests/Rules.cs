@@ -124,7 +124,7 @@ public class Rules {
 		UnitPlayer yeti = P(1);
 		Run(Move(P(2).name, 6, 0, -11), Move("sRubble", 2, 7, 0), "press p1B", "frames 2", "release p1B", "frames 100");
 		Assert.NotNull(yeti.carrying1);
-		Assert.Equal(yeti.GetComponent<RagdollLimbs>().rHand.transform, yeti.carrying1.transform.parent);
+		Assert.Same(yeti.GetComponent<RagdollLimbs>().rHand.transform, yeti.carrying1.transform.parent);
 	}
 
 	[Theory]
