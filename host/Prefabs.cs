@@ -209,8 +209,8 @@ public static class Prefabs {
 		helicopterController hc = c.AddComponent<helicopterController>();
 		hc.prefab = heli;
 		hc.flockSize = 3;
-		hc.spawn1 = Kit.Obj("Spawn1", c, new Vector3(-150, 65, 0)).transform;
-		hc.spawn2 = Kit.Obj("Spawn2", c, new Vector3(150, 65, 0)).transform;
+		hc.spawn1 = Kit.Obj("Spawn1", c, new Vector3(-60, 0, 0)).transform;
+		hc.spawn2 = Kit.Obj("Spawn2", c, new Vector3(60, 0, 0)).transform;
 		return c;
 	}
 }

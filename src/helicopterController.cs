@@ -42,10 +42,10 @@ public class helicopterController : MonoBehaviour {
 			Helicopter boid = Instantiate (prefab, currentSpawn, transform.rotation)  as Helicopter;
 			
 			boid.transform.parent = transform;
-			// This places each helicopter at a random spot in the collider's box, centred on x and
-			// z by subtracting extents. The integer overload Random.Range(63,70) gives heights 63
-			// to 69 before extents.y is subtracted.
-			boid.transform.localPosition = new Vector3(Random.value * collider.bounds.size.x, Random.Range(63,70), Random.value * collider.bounds.size.z) - collider.bounds.extents;
+			// This places each helicopter at a random spot in the collider's box around the chosen
+			// spawn, centred on x and z by subtracting extents. The integer overload Random.Range(63,70)
+			// gives heights 63 to 69 above the spawn before extents.y is subtracted.
+			boid.transform.localPosition = transform.InverseTransformPoint(currentSpawn) + new Vector3(Random.value * collider.bounds.size.x, Random.Range(63,70), Random.value * collider.bounds.size.z) - collider.bounds.extents;
 
 			boid.controller = this;
 			copters.Add(boid);

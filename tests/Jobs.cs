@@ -441,7 +441,11 @@ public class Jobs {
 		Frames(3);
 		helicopterController flock = Find<helicopterController>();
 		Assert.Same(p1.transform, flock.target);
-		Assert.Equal(flock.flockSize, flock.GetComponentsInChildren<Helicopter>().Length);
+		Helicopter[] copters = flock.GetComponentsInChildren<Helicopter>();
+		Assert.Equal(flock.flockSize, copters.Length);
+		UnitPlayer first = Find<UnitPlayer>();
+		Transform far = Vector3.Distance(first.transform.position, flock.spawn1.position) > Vector3.Distance(first.transform.position, flock.spawn2.position) ? flock.spawn1 : flock.spawn2;
+		Assert.All(copters, c => Assert.True(Mathf.Abs(c.transform.position.x - far.position.x) < 30));
 		float h = flock.target.GetComponent<UnitPlayer>().health;
 		Frames(300);
 		Assert.True(flock.target.GetComponent<UnitPlayer>().health < h);
