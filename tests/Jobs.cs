@@ -288,6 +288,9 @@ public class Jobs {
 		Run(Move(p2.name, -90, 0, z), "frames 100");
 		Assert.Equal("CS_FarCam", Get(cam, "eCurrentState").ToString());
 		Assert.True(InView(p1) && InView(p2));
+		Run(Move(p2.name, x + 6, 0, z), "frames 2", "axis p1Vertical1 1", "frames 20", "axis p1Vertical1 0", "frames 1");
+		Vector3 to = p2.transform.position - p1.transform.position;
+		Assert.True(Vector3.Angle(p1.transform.forward, new Vector3(to.x, 0, to.z)) < 30);
 	}
 
 	[Fact]
