@@ -178,6 +178,23 @@ public class Rules {
 		Obj("sRubble").rigidbody.velocity = new Vector3(0, 0, 10);
 	}
 
+	// a rock thrown as small rubble (destroy force 1) or large rubble (2) blowing up against a building's section
+	[Theory]
+	[InlineData(1, false)]
+	[InlineData(3, true)]
+	public void ThrownRubble_BreaksBuildingsOnlyFromDestroyForceTwo (int size, bool breaks) {
+		City();
+		Building b = Obj("BuildingSection").GetComponent<Building>();
+		Fling("BuildingSection");
+		ThrowableRubble t = Obj("sRubble").AddComponent<ThrowableRubble>();
+		t.enabled = false;
+		t.size = size;
+		t.enabled = true;
+		Frames(30);
+		Assert.True((bool)Get(t, "hasExploded"));
+		Assert.Equal(breaks, b.building == null);
+	}
+
 	[Theory]
 	[InlineData("Statue", "broken")]
 	[InlineData("Mailbox", "wreck")]
