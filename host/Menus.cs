@@ -132,11 +132,6 @@ public static class Menus {
 	}
 
 	static GameObject Obj (string name, Transform parent, Vector3 pos, params Type[] comps) {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = pos;
-		foreach (Type t in comps)
-			go.AddComponent(t);
-		return go;
+		return Kit.Obj(name, parent ? parent.gameObject : null, pos, comps);
 	}
 }
