@@ -76,6 +76,19 @@ public class Rules {
 	}
 
 	[Fact]
+	public void TakeDamage_NothingWhileGettingUp () {
+		City();
+		UnitPlayer p = P(2);
+		p.TakeDamage(10, p.transform, 0, true, 0.5f);
+		for (int i = 0; i < 500 && p.eCurrentState != PS.PS_GetUp; i++)
+			Frames(1);
+		Assert.Equal(PS.PS_GetUp, p.eCurrentState);
+		float h = p.health;
+		p.TakeDamage(100, p.transform, 0, false, 0);
+		Assert.Equal(h, p.health);
+	}
+
+	[Fact]
 	public void BlockedPlainHit_StunsTheAttacker () {
 		City();
 		UnitPlayer p1 = P(1), p2 = P(2);
