@@ -297,23 +297,24 @@ public class CharacterSelector : MonoBehaviour
 	
 	private string RandomCharacter()
 	{
-		if(charMenu.p1.spawnName == charMenu.p2.spawnName && charMenu.p1.materialNum == charMenu.p2.materialNum)
-		{
-			materialNum = (materialNum == 2) ? 1 : 2;
-		}
-		
 		switch(Random.Range(0, 2))
 		{
 		case 0:
 			spawnName = "Robot";
-			return "Robot";
+			break;
 		case 1:
 			spawnName = "Yeti";
-			return "Yeti";
+			break;
 		default:
 			spawnName = "Robot";
-			return "Robot";
+			break;
 		}
+		
+		if(charMenu.p1.spawnName == charMenu.p2.spawnName && charMenu.p1.materialNum == charMenu.p2.materialNum)
+		{
+			materialNum = (materialNum == 2) ? 1 : 2;
+		}
+		return spawnName;
 	}
 	
 	public IEnumerator ChangeColour(int num)

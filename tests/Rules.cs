@@ -59,6 +59,26 @@ public class Rules {
 		Assert.Equal(back, Find<TitleMenu>() != null);
 	}
 
+	// player 2 on Yeti, then on Robot: the random pick is one of the two
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void RandomPick_NeverTakesTheOtherPlayersCharacterAndColour (bool robot) {
+		Title(0);
+		Frames(15);
+		CharacterSelector p1 = Find<CharacterMenu>().p1, p2 = Find<CharacterMenu>().p2;
+		Stick(robot ? "p2Horizontal1" : "p1Horizontal1", -1);
+		if (p1.materialNum != p2.materialNum)
+			Stick("p1Vertical1", 1);
+		Stick("p1Horizontal1", robot ? 1 : -1);
+		Assert.Equal(new[] { "Random", robot ? "Robot" : "Yeti" }, new[] { p1.spawnName, p2.spawnName });
+		Assert.Equal(p1.materialNum, p2.materialNum);
+		Tap("p1A");
+		Tap("p2A");
+		Frames(170);
+		Assert.False(GlobalSettings.p1Character == GlobalSettings.p2Character && GlobalSettings.p1CharMat == GlobalSettings.p2CharMat);
+	}
+
 	[Theory]
 	[InlineData(0, 0f)]
 	[InlineData(1, 0.5f)]
