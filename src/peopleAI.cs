@@ -79,6 +79,16 @@ public class peopleAI: MonoBehaviour {
 		StartCoroutine(StartTick(pinqFreq));
 	}
 
+	// A person handed out again by the ObjectPool starts over as its first Start did.
+	void OnEnable()
+	{
+		if(nManager != null)
+		{
+			seeker.pathCallback -= OnPathComplete;
+			Start();
+		}
+	}
+
 	void OnDisable()
 	{
 		StopAllCoroutines();

@@ -398,18 +398,26 @@ public class Jobs {
 		Obj("Building").GetComponent<Building>().swap();
 		Frames(2);
 		peopleAI man = Object.FindObjectsOfType(typeof(peopleAI)).Cast<peopleAI>().First(o => o.gameObject.activeInHierarchy);
-		Assert.NotNull(man.hood);
-		Assert.Equal(420f, man.speed);
-		Vector3 a = man.transform.position;
-		Frames(20);
-		Assert.True(Vector3.Distance(a, man.transform.position) > 0.5f);
-		robot.TakeDamage(100, robot.transform, 0, false, 0);
-		float h = robot.health;
-		Vector3 r = robot.transform.position;
-		Run(Move(man.name, r.x + 2.9f, r.y, r.z), "frames 3");
-		Assert.Equal(h - GlobalSettings.settings[0, 0], robot.health);
-		Assert.False(man.gameObject.activeSelf);
-		Assert.Contains(man.gameObject, ObjectPool.instance.pooledObjects.SelectMany(l => l));
+		// out of the pool, eaten, then handed out again as the next broken building does
+		for (int round = 0; round < 2; round++) {
+			Assert.NotNull(man.hood);
+			Assert.Equal(420f, man.speed);
+			Assert.Single(man.seeker.pathCallback.GetInvocationList());
+			Vector3 a = man.transform.position;
+			Frames(20);
+			Assert.True(Vector3.Distance(a, man.transform.position) > 0.5f);
+			robot.TakeDamage(100, robot.transform, 0, false, 0);
+			float h = robot.health;
+			Vector3 r = robot.transform.position;
+			man.transform.position = new Vector3(r.x + 2.9f, r.y, r.z);
+			Frames(3);
+			Assert.Equal(h - GlobalSettings.settings[0, 0], robot.health);
+			Assert.False(man.gameObject.activeSelf);
+			Assert.Contains(man.gameObject, ObjectPool.instance.pooledObjects.SelectMany(l => l));
+			for (GameObject g; (g = ObjectPool.instance.GetObjectForType(man.name, true, a)) != man.gameObject; )
+				ObjectPool.instance.PoolObject(g);
+			Frames(2);
+		}
 	}
 
 	[Fact]
