@@ -500,12 +500,14 @@ public class Jobs {
 		Menu();
 		Assert.True(AudioController.IsPlaylistPlaying());
 		Run("load City", "frames 2");
+		Assert.Equal("CityMusic1", AudioController.GetCurrentMusic().audioID);
+		Frames(3010);
+		Assert.Equal("CityMusic2", AudioController.GetCurrentMusic().audioID);
+		Frames(3000);
+		// the playlist stopped after its last track, and GameMusic started it again
 		AudioObject music = AudioController.GetCurrentMusic();
-		Assert.True(music != null);
-		AudioController.Stop(music.audioID);
-		Frames(3);
-		Assert.True(music == null);
-		Assert.True(AudioController.IsPlaylistPlaying());
+		Assert.Equal("CityMusic1", music.audioID);
+		Assert.Same(music, Get(Find<GameMusic>(), "currentMusic"));
 	}
 
 	[Fact]

@@ -64,12 +64,12 @@ public class AudioController : MonoBehaviour {
 	}
 
 	void PlayTrack (int i) {
-		if (musicPlaylist.Length == 0) return;
-		track = i % musicPlaylist.Length;
+		if (i >= musicPlaylist.Length) return;
+		track = i;
 		music = Spawn(musicPlaylist[track], 1f, "Music", trackLength);
 	}
 
-	// An AudioObject whose time is up: the playlist goes on to its next track.
+	// An AudioObject whose time is up: the playlist goes on to its next track, and stops after its last.
 	internal static void Ended (AudioObject o) {
 		if (inst && o == inst.music) inst.PlayTrack(inst.track + 1);
 	}
