@@ -116,6 +116,9 @@ public static class Program {
 			Renderer r = go.GetComponent<Renderer>();
 			if (r != null)
 				Console.WriteLine(pad + "  " + r.GetType().Name + (r.enabled ? "" : " (off)") + ": materials=" + Value(r.sharedMaterials));
+			MeshFilter mf = go.GetComponent<MeshFilter>();
+			if (mf != null && mf.mesh != null)
+				Console.WriteLine(pad + "  MeshFilter: mesh size=" + Value(mf.mesh.bounds.size));
 			AudioSource au = go.GetComponent<AudioSource>();
 			if (au != null)
 				Console.WriteLine(pad + "  AudioSource: volume=" + Value(au.volume));

@@ -72,7 +72,7 @@ public class TongueTest : MonoBehaviour
 		while (true) 
 		{
 			Debug.Log(tongue.transform.forward * currentLength);
-			mesh =	CreateTongueShape(tongue.transform.position, tongue.transform.forward * currentLength);
+			mesh =	CreateTongueShape(tongue.transform.position, tongue.transform.position + tongue.transform.forward * currentLength);
 			meshFilter.mesh = mesh;
 
 			Debug.Log("SAD");

@@ -548,11 +548,9 @@ public class Jobs {
 		MeshFilter tongue = Obj("tongue").GetComponent<MeshFilter>();
 		List<float> tops = new List<float>();
 		for (int i = 0; i < 8; i++) {
-			tops.Add(tongue.mesh.vertices.Max(v => v.y));
+			tops.Add((float)System.Math.Round(tongue.mesh.bounds.size.y, 3));
 			Frames(5);
 		}
-		Assert.Equal(tops.OrderBy(t => t), tops);
-		Assert.Equal(6, tops.Distinct().Count());
-		Assert.Equal(0, tongue.mesh.vertices.Min(v => v.y));
+		Assert.Equal(new float[] { 0, 1, 2, 3, 4, 5 }, tops.Distinct());
 	}
 }

@@ -56,9 +56,18 @@ public class Mesh : Object {
 	public Vector3[] vertices = new Vector3[0];
 	public int[] triangles = new int[0];
 	public Vector2[] uv = new Vector2[0];
+	public Bounds bounds;
 
 	public void RecalculateNormals () { }
-	public void RecalculateBounds () { }
+	// the box around the vertices
+	public void RecalculateBounds () {
+		Vector3 lo = vertices.Length > 0 ? vertices[0] : Vector3.zero, hi = lo;
+		foreach (Vector3 v in vertices) {
+			lo = new Vector3(System.Math.Min(lo.x, v.x), System.Math.Min(lo.y, v.y), System.Math.Min(lo.z, v.z));
+			hi = new Vector3(System.Math.Max(hi.x, v.x), System.Math.Max(hi.y, v.y), System.Math.Max(hi.z, v.z));
+		}
+		bounds = new Bounds((lo + hi) * 0.5f, hi - lo);
+	}
 }
 
 public class Material : Object {
