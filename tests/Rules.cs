@@ -283,6 +283,9 @@ public class Rules {
 		Frames(2);
 		Assert.Equal(blown, wreck.activeSelf);
 		Assert.Equal(blown ? h - 30 : h, p.health);
+		// the blasted pieces come down, lie on the ground, then lose their bodies
+		Frames(500);
+		Assert.All(wreck.GetComponentsInChildren<Collider>(), c => Assert.True(c.bounds.min.y < 0.1f && !c.rigidbody));
 	}
 
 	[Theory]
@@ -303,6 +306,7 @@ public class Rules {
 		Assert.False(Obj("board").rigidbody.isKinematic);
 		Frames(500);
 		Assert.Equal(collapses, b.rbodies.All(r => r == null));
+		Assert.Equal(collapses, b.wreck.GetComponentsInChildren<Collider>().All(c => c.bounds.min.y < 0.1f));
 	}
 
 	[Fact]

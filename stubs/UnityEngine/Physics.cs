@@ -219,11 +219,13 @@ public static class Physics {
 		public Msg (Component to, string name, object arg) { this.to = to; this.name = name; this.arg = arg; }
 	}
 
-	static bool Related (Transform a, Transform b) {
+	// a is b or hangs under it
+	static bool Under (Transform a, Transform b) {
 		for (Transform t = a; t != null; t = t.parent) if (t == b) return true;
-		for (Transform t = b; t != null; t = t.parent) if (t == a) return true;
 		return false;
 	}
+
+	static bool Related (Transform a, Transform b) { return Under(a, b) || Under(b, a); }
 
 	internal static void Step (float dt) {
 		var cols = new List<Collider>();
@@ -328,7 +330,7 @@ public static class Physics {
 		var others = new List<int>();
 		for (int i = 0; i < cols.Count; i++) {
 			// a jointed body under b (a ragdoll limb) moves with b, so its colliders hold b up too
-			if (body[i] == b || body[i] && body[i].GetComponent<Joint>() && Related(body[i].transform.parent, b.transform)) own.Add(i);
+			if (body[i] == b || body[i] && body[i].GetComponent<Joint>() && Under(body[i].transform.parent, b.transform)) own.Add(i);
 			else if (!cols[i].isTrigger && !Related(cols[i].transform, b.transform)) others.Add(i);
 		}
 		Vector3 total = v * dt;
