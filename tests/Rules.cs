@@ -284,8 +284,10 @@ public class Rules {
 		Assert.Equal(blown, wreck.activeSelf);
 		Assert.Equal(blown ? h - 30 : h, p.health);
 		// the blasted pieces come down, lie on the ground, then lose their bodies
-		Frames(500);
-		Assert.All(wreck.GetComponentsInChildren<Collider>(), c => Assert.True(c.bounds.min.y < 0.1f && !c.rigidbody));
+		if (blown) {
+			Frames(500);
+			Assert.All(wreck.GetComponentsInChildren<Collider>(), c => Assert.True(c.bounds.min.y < 0.1f && !c.rigidbody));
+		}
 	}
 
 	[Theory]
