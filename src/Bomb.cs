@@ -20,6 +20,7 @@ public class Bomb : MonoBehaviour {
   int playerMask2 = 0;
   int rubbleMask = 0;
   CameraShake CS;
+  bool hasExploded = false;
 
   public void SetBomb(float rad, float dmg, bool ragD) {
     radius = rad;
@@ -42,7 +43,10 @@ public class Bomb : MonoBehaviour {
 	}
 
 	void OnCollisionEnter (Collision col){
-		StartCoroutine(blowUp());
+		if(!hasExploded) {
+			hasExploded = true;
+			StartCoroutine(blowUp());
+		}
   }
 
   void switchBuildings(Collider[] colliders) {
@@ -112,7 +116,7 @@ public class Bomb : MonoBehaviour {
             if(colliders[i].gameObject.layer == playerMask2
             && colliders[i].tag == "Player") {
               UnitPlayer player = colliders[i].GetComponent<UnitPlayer>();
-              player.TakeDamage(10 , transform, 3, ragdoll);
+              player.TakeDamage(damage , transform, 3, ragdoll);
             }
 
             else if(colliders[i].gameObject.rigidbody

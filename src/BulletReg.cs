@@ -48,8 +48,9 @@ public class BulletReg : MonoBehaviour {
 		} else if (rigidbody){
 			rigidbody.velocity = Vector3.zero;
 		}
-    if(bulletLife <= 0){
-      removeBullet();
+    if(bulletLife <= 0 && live){
+      live = false;
+      StartCoroutine(removeBullet());
     }
   }
 

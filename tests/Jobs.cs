@@ -445,6 +445,9 @@ public class Jobs {
 	public void Job17_HelicopterThreat () {
 		City();
 		UnitPlayer p1 = P(1), p2 = P(2);
+		// a player's bullet that hits nothing goes at the end of its life
+		GameObject shot = (GameObject)Object.Instantiate(Resources.Load("regBullet"), new Vector3(200, 5, 200), Quaternion.identity);
+		shot.GetComponent<BulletReg>().bulletLife = 1;
 		Frames(30);
 		Assert.Null(Find<helicopterController>());
 		p2.TakeDamage(200, p2.transform, 0, false, 0);
@@ -466,6 +469,15 @@ public class Jobs {
 		Run(Move(heli.name, at.x + 4, 5, at.z), "frames 100");
 		Assert.True(heli == null);
 		Assert.True(p1.health <= mine - 10);
+		Assert.True(shot == null);
+		// a bomb touching a player and the ground at once goes off once, with its own damage
+		GameObject bomb = new GameObject("bomb", typeof(BoxCollider), typeof(Rigidbody));
+		bomb.transform.position = new Vector3(p2.transform.position.x + 2.8f, 0.4f, p2.transform.position.z);
+		bomb.AddComponent<Bomb>().SetBomb(6, 25, false);
+		float h2 = p2.health;
+		Frames(10);
+		Assert.True(bomb == null);
+		Assert.Equal(h2 - 25, p2.health);
 	}
 
 	[Fact]
