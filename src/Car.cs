@@ -84,7 +84,7 @@ public class Car : MonoBehaviour {
 			}
 		}
 
-		if(agent.speed != desiredSpeed && desiredSpeed !=0){
+		if(agent.speed != desiredSpeed){
 			agent.speed = agent.speed-0.05f;
 		}
 

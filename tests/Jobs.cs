@@ -439,6 +439,14 @@ public class Jobs {
 		Assert.False(car.isStopped);
 		Frames(100);
 		Assert.True(car.transform.position.x > stop.transform.position.x + 1);
+		// further than 15 behind a car going slower than 2, it slows down too
+		Car lead = Obj("Car2").GetComponent<Car>();
+		lead.StopAllCoroutines();
+		lead.agent.speed = 1;
+		float speed = car.agent.speed;
+		Vector3 at = car.transform.position;
+		Run(Move("Car2", at.x + 22, 0, at.z), "frames 10");
+		Assert.True(car.agent.speed < speed - 0.4f);
 	}
 
 	[Fact]
