@@ -77,7 +77,9 @@ public class ObjectPool : MonoBehaviour
 				}
 				else if (onlyPooled == false)
 				{
-					return Instantiate(objectPrefabs[i]) as GameObject;
+					GameObject newObj = Instantiate(objectPrefabs[i], position, prefab.transform.rotation) as GameObject;
+					newObj.name = prefab.name;
+					return newObj;
 				}
 				else
 				{

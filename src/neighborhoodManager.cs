@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class neighborhoodManager : MonoBehaviour {
 
-	neighborHood[] nHoods;
+	internal neighborHood[] nHoods;
 
 	void Start()
 	{

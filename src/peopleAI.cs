@@ -148,8 +148,8 @@ public class peopleAI: MonoBehaviour {
 		if(hood != null)
 		{
 			// When the same ID comes up, the random pick is repeated until a different
-			// neighbourhood comes up.
-			if(newHood.neighborID == hood.neighborID)
+			// neighbourhood comes up; with only one neighbourhood the person stays in it.
+			if(newHood.neighborID == hood.neighborID && nManager.nHoods.Length > 1)
 			{
 				Panic();
 			}

@@ -418,6 +418,25 @@ public class Jobs {
 				ObjectPool.instance.PoolObject(g);
 			Frames(2);
 		}
+		// with the pool's men all out, one more is made at the spot asked for, and goes back to the pool
+		Vector3 spot = new Vector3(-20, 0, 30);
+		while (ObjectPool.instance.GetObjectForType("peasant_male", true, spot)) { }
+		GameObject extra = ObjectPool.instance.GetObjectForType("peasant_male", false, spot);
+		Assert.Equal(spot, extra.transform.position);
+		ObjectPool.instance.PoolObject(extra);
+		Assert.Contains(extra, ObjectPool.instance.pooledObjects[1]);
+
+		// with a single neighbourhood, a person panics and stays in it
+		Setup();
+		Run("load City");
+		Obj("NeighborhoodSouth").SetActive(false);
+		Frames(30);
+		peopleAI ai = ObjectPool.instance.GetObjectForType("peasant_male", true, new Vector3(-20, 0, 40)).GetComponent<peopleAI>();
+		neighborHood north = Obj("NeighborhoodNorth").GetComponent<neighborHood>();
+		ai.hood = north;
+		Run("frames 20", Move(P(1).name, -20, 0, 30), "frames 20");
+		Assert.Equal(420f, ai.speed);
+		Assert.Same(north, ai.hood);
 	}
 
 	[Fact]
