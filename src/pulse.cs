@@ -17,13 +17,13 @@ public class pulse : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Direction turns within 5% of the current scale, so starting from 3 it shrinks to about
-        // 2.1 and grows back to about 2.9.
-        if ((transform.localScale - max).sqrMagnitude <= (transform.localScale * 0.05f).sqrMagnitude)
+        // Direction turns within 5% of either end, so starting from 3 it shrinks to about 2.1 and
+        // grows back to about 2.9.
+        if (transform.localScale.sqrMagnitude >= (max * 0.95f).sqrMagnitude)
         {
             grow = false;
         }
-        else if ((transform.localScale - min).sqrMagnitude <= (transform.localScale * 0.05f).sqrMagnitude)
+        else if (transform.localScale.sqrMagnitude <= (min * 1.05f).sqrMagnitude)
         {
             grow = true;
         }

@@ -558,13 +558,17 @@ public class Jobs {
 		Assert.False(cam.GetComponent<GlowEffect>().enabled);
 		GameObject sparks = Obj("Sparks");
 		Transform sign = Obj("RadSign").transform;
-		float low = 9, high = 0;
+		Transform small = new GameObject("small", typeof(pulse)).transform;
+		small.localScale = Vector3.one * 0.4f;
+		float low = 9, high = 0, smallLow = 9;
 		for (int i = 0; i < 60; i++) {
 			Frames(1);
 			low = Mathf.Min(low, sign.localScale.x);
 			high = System.Math.Max(high, sign.localScale.x);
+			smallLow = Mathf.Min(smallLow, small.localScale.x);
 		}
 		Assert.True(low < 2.3f && high > 2.8f);
+		Assert.True(smallLow > 0.2f);
 		gasStation g = Find<gasStation>();
 		for (int i = 0; i < 3; i++)
 			g.swap();
