@@ -45,7 +45,7 @@ public class BuildingAni : Building {
           break;
         case 3: wreckAni.animation.Play("left");
           break;
-        case 4: wreckAni.animation.Play("right");
+        case 4: wreckAni.animation.Play("back");
           break;
         default:
           break;

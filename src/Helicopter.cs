@@ -209,10 +209,9 @@ public class Helicopter : MonoBehaviour {
 	/// </summary>
 	private Vector3 steer() {
 		// Randomness
-		Vector3 randomize = new Vector3(Random.value, Random.value, Random.value);
+		Vector3 randomize = Random.insideUnitSphere;
 		randomize.Normalize();
-		// Each component starts in [0,1], so after normalizing, the nudge's length is
-		// controller.randomness.
+		// The nudge points any way, and after normalizing its length is controller.randomness.
 		randomize *= controller.randomness;
 
 		// Go towards flock center

@@ -14,11 +14,11 @@ public class ThrowableHouse : Throwable
     protected override IEnumerator blowUp()
     {
         LoadSets(ThrowableSettings.houseSettings);
-        swap();
 
         if(!hasExploded)
         {
             hasExploded = true;
+            swap();
 
             //Play explosion sound
             if (explosionSFX != null)

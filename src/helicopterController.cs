@@ -69,7 +69,7 @@ public class helicopterController : MonoBehaviour {
 				velocity += copters[i].rigidbody.velocity;
 			}
 			else {
-				copters.Remove(copters[i]);
+				copters.RemoveAt(i--);
 			}
 		}
 		}
@@ -78,8 +78,8 @@ public class helicopterController : MonoBehaviour {
 			Destroy(this.gameObject);
 		}
 		
-		// The sums are divided by flockSize, not by the number of helicopters still alive.
-		flockCenter = center / flockSize;
-		flockVelocity = velocity / flockSize;
+		// The sums are divided by the number of helicopters still alive.
+		flockCenter = center / copters.Count;
+		flockVelocity = velocity / copters.Count;
 	}
 }
