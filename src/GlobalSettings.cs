@@ -16,7 +16,7 @@ public class GlobalSettings : MonoBehaviour {
 	public static int p2CharMat = 1;
 	
 	public static string p1ControlFile = "Assets/txt/p1ControlFile.txt";
-	public static string p2ControlFile = "Assets/txt/p1ControlFile.txt";
+	public static string p2ControlFile = "Assets/txt/p2ControlFile.txt";
 
 	public static float sfxVolume = 0.8f;
 	public static float musicVolume = 0.5f;
