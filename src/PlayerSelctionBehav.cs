@@ -21,7 +21,7 @@ public class PlayerSelctionBehav : MonoBehaviour {
 	/// </summary>
 	void Start () {
         anim = GetComponent<Animator>();
-        playerMask = LayerMask.NameToLayer("Player");
+        playerMask = 1 << LayerMask.NameToLayer("Player");
 	    if (anim) {
 	        anim.SetBool("grounded",true);
 	    }
@@ -54,7 +54,7 @@ public class PlayerSelctionBehav : MonoBehaviour {
         Debug.DrawRay(footPos, Vector3.down);
         if (Physics.Raycast(footPos, Vector3.down, out hit, castDist, playerMask)) {
  
-            var hitNorm = transform.TransformDirection(hit.normal);
+            var hitNorm = hit.normal;
             
             float angX = -Quaternion.FromToRotation(transform.up, hitNorm.normalized).eulerAngles.x;
             float angZ = Quaternion.FromToRotation(transform.up, hitNorm.normalized).eulerAngles.z;
