@@ -524,7 +524,7 @@ public class UnitPlayer : Unit
 				obj.collider.isTrigger = false;
 				obj.collider.enabled = true;
 				obj.rigidbody.isKinematic = false;
-				obj.GetComponent<ThrowableHouse>().enabled = true;
+				obj.GetComponent<Throwable>().enabled = true;
 				break;
 			default:
 				currentThrowable = carrying1.GetComponent<Throwable>();

@@ -374,6 +374,14 @@ public class Jobs {
 		Assert.True(held == null);
 		Assert.False(GUIBehavior.p1ThrowableSprites[0].enabled);
 		Assert.Equal(h - ThrowableSettings.sRubbleSettings[0, 0], p2.health);
+		// stunned while holding large rubble, the player drops it
+		NextTo(p1, "lRubble");
+		Run("axis p1RT 1", "frames 2", "axis p1RT 0", "frames 60");
+		GameObject roof = p1.carrying1;
+		Assert.Equal("lRubble", roof.tag);
+		p1.TakeDamage(1, p2.transform, 0, false, 1);
+		Assert.Null(p1.carrying1);
+		Assert.True(roof.GetComponent<Throwable>().enabled);
 	}
 
 	[Fact]
