@@ -76,7 +76,7 @@ public class UnitPlayerRobot : UnitPlayer
         while (true)
         {
             yield return null;
-            transform.Translate(Vector3.forward * speed, Space.Self);
+            transform.Translate(Vector3.forward * speed * Time.deltaTime, Space.Self);
             currentStep += Time.deltaTime;
             if (currentStep >= duration) break;
         }
@@ -87,7 +87,7 @@ public class UnitPlayerRobot : UnitPlayer
         while (true)
         {
             yield return null;
-            transform.Translate(Vector3.forward * speed * currentStep, Space.Self);
+            transform.Translate(Vector3.forward * speed * currentStep * Time.deltaTime, Space.Self);
             currentStep -= Time.deltaTime * 2f;
             if (currentStep <= 0f) break;
         }
