@@ -111,7 +111,7 @@ public static class City {
 			foreach (string s in new[] { "HpBar", "PowerBar", "Portrait", "Fire", "Rad", "WinSprite", "TriggerUp", "TriggerDown",
 				"sRubbleSprite", "fRubbleSprite", "rRubbleSprite", "lRubbleSprite", "CarSprite", "HouseSprite" }) {
 				UISprite sp = Kit.Obj(p + s, hud, Vector3.zero, typeof(UISprite)).GetComponent<UISprite>();
-				sp.enabled = s != "WinSprite";
+				sp.enabled = s != "WinSprite" && s != "TriggerDown";
 			}
 	}
 

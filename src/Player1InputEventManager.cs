@@ -118,8 +118,8 @@ public class Player1InputEventManager : MonoBehaviour {
 		
 		// The trigger is an axis, compared by absolute value with the threshold in
 		// GlobalSettings.settings[0,4]. On the pulling frame both onGTPress(true) and
-		// onGTPress(false) fire. Below the threshold, onGTRelease fires every frame, but only when
-		// onGTPress has subscribers, and a value exactly at the threshold changes nothing.
+		// onGTPress(false) fire. On the frame it drops below the threshold, onGTRelease fires once,
+		// but only when onGTPress has subscribers, and a value exactly at the threshold changes nothing.
 		if(onGTPress != null) {
 			if(Mathf.Abs(Input.GetAxis("p1RT")) > GlobalSettings.settings[0,4]) {
 				if(!isTriggerDown) {
@@ -129,7 +129,7 @@ public class Player1InputEventManager : MonoBehaviour {
 				onGTPress(false);
 			}
 			else if(Mathf.Abs(Input.GetAxis("p1RT")) < GlobalSettings.settings[0,4]) {
-				if(onGTRelease != null) {
+				if(onGTRelease != null && isTriggerDown) {
 					onGTRelease(true);
 				}
 				isTriggerDown = false;

@@ -109,7 +109,7 @@ public class Player2InputEventManager : MonoBehaviour {
                 }
                 onGTPress(false);
             } else if(Mathf.Abs(Input.GetAxis("p2RT")) < GlobalSettings.settings[0,4]) {
-                if(onGTRelease != null) {
+                if(onGTRelease != null && isTriggerDown) {
                     onGTRelease(true);
                 }
                 isTriggerDown=false;

@@ -249,8 +249,13 @@ public class Jobs {
 		Assert.Equal(new[] { 0f, 0f }, new[] { GUIBehavior.p1FireSprite.fillAmount, GUIBehavior.p1RadSprite.fillAmount });
 		Run("axis p1RT 1", "frames 1");
 		Assert.True(GUIBehavior.p1ThrowTriggerSprite[1].enabled && !GUIBehavior.p1ThrowTriggerSprite[0].enabled);
-		Run("axis p1RT 0", "frames 1");
+		int releases = 0;
+		Player1InputEventManager.GTReleaseHandler count = isPress => releases++;
+		Player1InputEventManager.onGTRelease += count;
+		Run("axis p1RT 0", "frames 5");
+		Player1InputEventManager.onGTRelease -= count;
 		Assert.True(GUIBehavior.p1ThrowTriggerSprite[0].enabled && !GUIBehavior.p1ThrowTriggerSprite[1].enabled);
+		Assert.Equal(1, releases);
 	}
 
 	static bool InView (UnitPlayer p) {
