@@ -1,10 +1,10 @@
 /*
- * Grows a tube mesh out of this object while E is held. Start makes a child object with a mesh
+ * Grows a tube mesh out of this object when E is pressed. Start makes a child object with a mesh
  * filter and renderer, turns it 90 degrees about X and gives it the tongue material. Update starts
  * LaunchTongue, which rebuilds the mesh through CreateTongueShape at a length that rises one unit
- * per step, pausing launchSpeed seconds between steps. CreateTongueShape puts one ring of vertices
- * at each length step along local Y, joins neighbouring rings with quads and closes both ends with
- * caps.
+ * per step, pausing launchSpeed seconds between steps and destroying the mesh it replaces.
+ * CreateTongueShape puts one ring of vertices at each length step along local Y, joins neighbouring
+ * rings with quads and closes both ends with caps.
  */
 using UnityEngine;
 using System.Collections;
@@ -56,7 +56,7 @@ public class TongueTest : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if(Input.GetKey(KeyCode.E))
+		if(Input.GetKeyDown(KeyCode.E))
 		{
 			StartCoroutine(LaunchTongue());
 		}
@@ -72,6 +72,7 @@ public class TongueTest : MonoBehaviour
 		while (true) 
 		{
 			Debug.Log(tongue.transform.forward * currentLength);
+			Destroy(mesh);
 			mesh =	CreateTongueShape(tongue.transform.position, tongue.transform.position + tongue.transform.forward * currentLength);
 			meshFilter.mesh = mesh;
 

@@ -600,13 +600,20 @@ public class Jobs {
 	[Fact]
 	public void Job21_TongueMesh () {
 		City();
-		Run("press e", "frames 1", "release e");
+		Run("press e", "frames 1");
 		MeshFilter tongue = Obj("tongue").GetComponent<MeshFilter>();
+		Mesh first = tongue.mesh;
 		List<float> tops = new List<float>();
 		for (int i = 0; i < 8; i++) {
 			tops.Add((float)System.Math.Round(tongue.mesh.bounds.size.y, 3));
 			Frames(5);
 		}
+		Run("release e");
 		Assert.Equal(new float[] { 0, 1, 2, 3, 4, 5 }, tops.Distinct());
+		// held, e launches once; each replaced mesh is destroyed
+		Mesh last = tongue.mesh;
+		Frames(10);
+		Assert.Same(last, tongue.mesh);
+		Assert.True(first == null);
 	}
 }

@@ -21,6 +21,7 @@ public static class Input {
 	public static float GetAxis (string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 	public static bool GetKey (string name) { return now.Contains(name); }
 	public static bool GetKey (KeyCode key) { return now.Contains(key.ToString().ToLowerInvariant()); }
+	public static bool GetKeyDown (KeyCode key) { return GetButtonDown(key.ToString().ToLowerInvariant()); }
 }
 
 }
