@@ -92,12 +92,18 @@ public class ExcelReader : MonoBehaviour {
 		OdbcConnection con = new OdbcConnection(connectionString);
 		OdbcCommand cmd = new OdbcCommand(query, con);
 		DataTable dataTable = new DataTable("YourData");
-		con.Open();
-		OdbcDataReader reader = cmd.ExecuteReader();
-		// Load copies every row into the table before the reader and the connection close.
-		dataTable.Load(reader);
-		reader.Close();
-		con.Close();
+		try
+		{
+			con.Open();
+			OdbcDataReader reader = cmd.ExecuteReader();
+			// Load copies every row into the table before the reader and the connection close.
+			dataTable.Load(reader);
+			reader.Close();
+		}
+		finally
+		{
+			con.Close();
+		}
 		return dataTable;
 	}
 }

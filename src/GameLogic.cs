@@ -73,7 +73,7 @@ public class GameLogic : MonoBehaviour {
 		}
 
 		player1Obj.GetComponent<UnitPlayer>().anim.speed = 1;
-		player1Obj.GetComponent<UnitPlayer>().anim.speed = 2;
+		player2Obj.GetComponent<UnitPlayer>().anim.speed = 2;
 
 		StartCoroutine(load());
 		StartCoroutine(EndMatch());

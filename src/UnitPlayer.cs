@@ -193,7 +193,7 @@ public class UnitPlayer : Unit
 
 	IEnumerator waitToGetUp()
 	{
-		yield return GetUp();
+		yield return StartCoroutine(GetUp());
 	}
 
 	public void SetPlayer(int pNum, int mNum, string cName)
