@@ -87,7 +87,7 @@ public class RopeLauncher : MonoBehaviour
 			
 			currentStep += Time.deltaTime * retractSpeed * 2;			
 			// Stopping as soon as something is caught makes the return start from the catch point.
-			if (currentStep >= 1 || (bool)(grabObj))
+			if (currentStep >= 1 || grabObj)
 			{
 				break;
 			}				
@@ -105,18 +105,18 @@ public class RopeLauncher : MonoBehaviour
 			currentStep += Time.deltaTime * retractSpeed;			
 			if (currentStep >= 1)
 			{
-				if ((bool)(grabObj))
+				if (grabObj)
 				{
 					grabObj.transform.parent = null;
 					// An object tagged Player is only detached here, and its physics is restored
 					// after the loop.
 					if (grabObj.tag != "Player")
 					{
-						if ((bool)(firing))
+						if (firing)
 						{
 							firing.GrabThis(grabObj);
 						}
-						else if ((bool)(grabObj.rigidbody))
+						else if (grabObj.rigidbody)
 						{
 							grabObj.rigidbody.isKinematic = false;
 						}
