@@ -104,7 +104,7 @@ public class Bomb : MonoBehaviour {
     Quaternion expRot = Quaternion.LookRotation(Vector3.Reflect(rigidbody.velocity, Vector3.up));
     expRot = expRot * Quaternion.Euler(-20, 0, 0);
 
-    var particle = Instantiate(explode, transform.position, expRot);
+    Instantiate(explode, transform.position, expRot);
     if(!CS.Shaking) {
       CS.DoShake();
     }

@@ -59,7 +59,7 @@ public class BulletReg : MonoBehaviour {
       Instantiate(xplosion, transform.position, transform.rotation);
     }
     if(xplosionSfx) {
-      GameObject sfx = Instantiate(xplosionSfx, transform.position, transform.rotation) as GameObject;
+      Instantiate(xplosionSfx, transform.position, transform.rotation);
     }
 		DestroyObject (GetComponent<Collider>());
     DestroyObject (GetComponent<Rigidbody>());

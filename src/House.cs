@@ -22,9 +22,7 @@ public class House : Building {
 			chimSmoke = Resources.Load("ChimneyFire") as GameObject;
 			chimSmoke = Instantiate(chimSmoke, chimney.transform.position, chimney.transform.rotation) as GameObject;
 		}
-		int texNum;
-		texNum = Random.Range(1, 5);
-		Renderer[] ren = crumble.GetComponentsInChildren<Renderer>();
+		int texNum = Random.Range(1, 5);
 		// Waits until the end of the first frame before hiding the crumble and corpse pieces.
 		yield return new WaitForEndOfFrame();
 		crumble.SetActive(false);

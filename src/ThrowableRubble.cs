@@ -44,24 +44,22 @@ public class ThrowableRubble : Throwable
             {
                 Vector3 posi = transform.position;
                 Quaternion rot = transform.rotation;
-                Transform parent = transform;
                 string sName = GetComponentInChildren<MeshRenderer>().materials[0].name;
-                GameObject carrying1;
                 if (sName.Contains("1"))
                 {
-                    carrying1 = Instantiate(lRubble[0], posi, rot) as GameObject;
+                    Instantiate(lRubble[0], posi, rot);
                 }
                 else if (sName.Contains("2"))
                 {
-                    carrying1 = Instantiate(lRubble[1], posi, rot) as GameObject;
+                    Instantiate(lRubble[1], posi, rot);
                 }
                 else if (sName.Contains("3"))
                 {
-                    carrying1 = Instantiate(lRubble[2], posi, rot) as GameObject;
+                    Instantiate(lRubble[2], posi, rot);
                 }
                 else
                 {
-                    carrying1 = Instantiate(lRubble[0], posi, rot) as GameObject;
+                    Instantiate(lRubble[0], posi, rot);
                 }
             }
             

@@ -765,8 +765,7 @@ public class UnitPlayer : Unit
 			currTime = Time.deltaTime * amt;
 		
 		Quaternion targetAng = Quaternion.Slerp(transform.rotation, Quaternion.Euler(ang), currTime);
-		float dist = 0;
-		dist = Quaternion.Angle(transform.rotation, targetAng);
+		float dist = Quaternion.Angle(transform.rotation, targetAng);
 		if(checkDif > 0) {
 			if (Mathf.Abs(xAxis) > GlobalSettings.settings[0, 4] || Mathf.Abs(yAxis) > GlobalSettings.settings[0, 4]) {
 				if(dist >= checkDif)
@@ -866,7 +865,6 @@ public class UnitPlayer : Unit
 							Vector3 hitPosi = hit[i].gameObject.transform.position;
 							Quaternion rot = hit[i].gameObject.transform.rotation;
 							
-							Transform parent = null;
 							string sName = hit[i].GetComponentInChildren<MeshRenderer>().materials[0].name;
 							
 							GameObject rubbleObj;
@@ -879,7 +877,7 @@ public class UnitPlayer : Unit
 							} else {
 								rubbleObj = Instantiate(lRubbleBroken[0], hitPosi, rot) as GameObject;
 							}
-							rubbleObj.transform.parent = parent;
+							rubbleObj.transform.parent = null;
 							
 							
 							Destroy(hit[i].gameObject);
@@ -939,7 +937,6 @@ public class UnitPlayer : Unit
 							Vector3 hitPosi = hit[i].gameObject.transform.position;
 							Quaternion rot = hit[i].gameObject.transform.rotation;
 							
-							Transform parent = null;
 							string sName = hit[i].GetComponentInChildren<MeshRenderer>().materials[0].name;
 							
 							GameObject rubbleObj;
@@ -952,7 +949,7 @@ public class UnitPlayer : Unit
 							} else {
 								rubbleObj = Instantiate(lRubbleBroken[0], hitPosi, rot) as GameObject;
 							}
-							rubbleObj.transform.parent = parent;
+							rubbleObj.transform.parent = null;
 							
 							
 							Destroy(hit[i].gameObject);
@@ -1229,7 +1226,6 @@ public class UnitPlayer : Unit
 		doAttackCombo();
 		yield return null;
 		anim.SetBool("Attack", false);
-		float t = 0, cT = 0;
 		contAttack = false;
 		StartCoroutine(CheckContAttack());
 		int s = 0;

@@ -127,7 +127,7 @@ public class Building : MonoBehaviour {
     void addSmoke() {
 
       if (!hasSmoke) {
-          GameObject fire = Instantiate(smoke, building.transform.position, Quaternion.AngleAxis(90, Vector3.up)) as GameObject;
+          Instantiate(smoke, building.transform.position, Quaternion.AngleAxis(90, Vector3.up));
           hasSmoke = true;
       }
     }
