@@ -205,11 +205,11 @@ public class UnitPlayer : Unit
 
 		switch (charName) {
 		case "Yeti":
-			mater[0] = Resources.Load("Player/Materials/" + charName.ToString() + matNum.ToString()) as Material;
+			mater[0] = Resources.Load("Player/Materials/" + charName + matNum.ToString()) as Material;
 			mater[2] = Resources.Load("Player/Materials/" + "YetiHair" + matNum.ToString()) as Material;
 			break;
 		default:
-			mater[0] = Resources.Load("Player/Materials/" + charName.ToString() + matNum.ToString()) as Material;
+			mater[0] = Resources.Load("Player/Materials/" + charName + matNum.ToString()) as Material;
 			break;
 		}
 		
@@ -279,7 +279,7 @@ public class UnitPlayer : Unit
 
 	IEnumerator EatPeople(GameObject ppl)
 	{
-		AudioController.Play(unitName + "Eat", GlobalSettings.sfxVolume, 00, 0);
+		AudioController.Play(unitName + "Eat", GlobalSettings.sfxVolume, 0, 0);
 		anim.SetBool("eatPpl", true);
 		ObjectPool.instance.PoolObject(ppl);
 		TakeDamage(GlobalSettings.settings[0, 0], transform, -1, false, 0);
@@ -1550,7 +1550,7 @@ public class UnitPlayer : Unit
 						posi = (ragdollLimbs.rHand.transform.position + ragdollLimbs.lHand.transform.position) * .5f;
 					}
 					carrying1.transform.position = posi;
-					carrying1.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+					carrying1.transform.rotation = Quaternion.Euler(Vector3.zero);
 					carrying1.transform.parent = ragdollLimbs.rHand.transform;
 				} else {
 					carrying1.transform.parent = ragdollLimbs.rHand.transform;
@@ -1662,7 +1662,7 @@ public class UnitPlayer : Unit
 					posi = (ragdollLimbs.rHand.transform.position + ragdollLimbs.lHand.transform.position) * .5f;
 				}
 				carrying1.transform.position = posi;
-				carrying1.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+				carrying1.transform.rotation = Quaternion.Euler(Vector3.zero);
 				carrying1.transform.parent = ragdollLimbs.rHand.transform;
 			} else {
 				carrying1.transform.parent = ragdollLimbs.rHand.transform;
@@ -1694,7 +1694,7 @@ public class UnitPlayer : Unit
 			}
 			
 			carrying1.transform.position = posi;
-			carrying1.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+			carrying1.transform.rotation = Quaternion.Euler(Vector3.zero);
 			carrying1.transform.parent = ragdollLimbs.rHand.transform;
 			currentBaseState = anim.GetCurrentAnimatorStateInfo(0);
 			if (currentBaseState.nameHash != hGrabState && !anim.IsInTransition(0))
@@ -2002,14 +2002,14 @@ public class UnitPlayer : Unit
 	public virtual void ActivateOutline()
 	{
 		Material[] mater = plyrRenderer.GetComponent<SkinnedMeshRenderer>().materials;
-		mater[0] = Resources.Load("Player/Materials/" + charName.ToString() + matNum.ToString()  + "Sil") as Material;
+		mater[0] = Resources.Load("Player/Materials/" + charName + matNum.ToString()  + "Sil") as Material;
 		plyrRenderer.GetComponent<SkinnedMeshRenderer>().materials = mater;
 	}
 
 	public virtual void DeactivateOutline()
 	{
 		Material[] mater = plyrRenderer.GetComponent<SkinnedMeshRenderer>().materials;
-		mater[0] = Resources.Load("Player/Materials/" + charName.ToString() + matNum.ToString()) as Material;
+		mater[0] = Resources.Load("Player/Materials/" + charName + matNum.ToString()) as Material;
 		plyrRenderer.GetComponent<SkinnedMeshRenderer>().materials = mater;
 	}
 

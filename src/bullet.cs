@@ -40,7 +40,7 @@ public class bullet : MonoBehaviour {
 			
 			if(player)
 			{
-				player.TakeDamage(damage, transform , 2, false, 0.30f, 0.0f,new Vector3(0,0,0));
+				player.TakeDamage(damage, transform , 2, false, 0.30f, 0.0f,Vector3.zero);
 			}
 		}
 		Destroy (gameObject);
