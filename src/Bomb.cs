@@ -17,7 +17,7 @@ public class Bomb : MonoBehaviour {
 
   int buildMask = 0;
   int playerMask = 0;
-  int playerMask2 = 0;
+  int playerLayer = 0;
   int rubbleMask = 0;
   CameraShake CS;
   bool hasExploded = false;
@@ -34,7 +34,7 @@ public class Bomb : MonoBehaviour {
 		fDust = Resources.Load("Throwables/Particles/fDust") as GameObject;
 		buildMask = 1 << LayerMask.NameToLayer("Building");
 		playerMask = (1 << LayerMask.NameToLayer("Player"));
-		playerMask2 = LayerMask.NameToLayer("Player");
+		playerLayer = LayerMask.NameToLayer("Player");
 		rubbleMask = (1 << LayerMask.NameToLayer("rubble"));
  		explode = boom;
 	}
@@ -113,14 +113,14 @@ public class Bomb : MonoBehaviour {
 		    if (colliders[i].rigidbody) {
 		        colliders[i].rigidbody.isKinematic = false;
 		        colliders[i].rigidbody.AddExplosionForce (power,transform.position, radius);
-            if(colliders[i].gameObject.layer == playerMask2
+            if(colliders[i].gameObject.layer == playerLayer
             && colliders[i].tag == "Player") {
               UnitPlayer player = colliders[i].GetComponent<UnitPlayer>();
               player.TakeDamage(damage , transform, 3, ragdoll);
             }
 
             else if(colliders[i].gameObject.rigidbody
-            && colliders[i].gameObject.layer != playerMask2
+            && colliders[i].gameObject.layer != playerLayer
             && !colliders[i].gameObject.GetComponent<destroyRbody>()) {
               colliders[i].gameObject.AddComponent("destroyRbody");
             }

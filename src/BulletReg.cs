@@ -15,10 +15,10 @@ public class BulletReg : MonoBehaviour {
 
   bool live;
 	int playerMask = 0;
-  int playerMask2 = 0;
+  int playerLayer = 0;
 
   void Start() {
-	playerMask2 = LayerMask.NameToLayer("Player");
+	playerLayer = LayerMask.NameToLayer("Player");
 	playerMask = (1 << LayerMask.NameToLayer("Player"));
     live = true;
     moveSpeed = moveSpeed * speedMod;
@@ -75,7 +75,7 @@ public class BulletReg : MonoBehaviour {
   }
 	void OnCollisionEnter (Collision col) {
     StartCoroutine(removeBullet());
-	  if (col.gameObject.layer == playerMask2
+	  if (col.gameObject.layer == playerLayer
     && live
     && col.gameObject.tag == "Player") {
   		UnitPlayer player = col.gameObject.GetComponent<UnitPlayer> ();

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class PowerLines : MonoBehaviour
 {
-    int playerMask2;
+    int playerLayer;
 
     public PowerLines() { }
 
 	void Start () 
 	{
-        playerMask2 = LayerMask.NameToLayer("Player");
+        playerLayer = LayerMask.NameToLayer("Player");
 	}
         void OnTriggerEnter(Collider col)
     {

@@ -17,7 +17,7 @@ public class Throwable : MonoBehaviour
     protected bool hasExploded = false;
     protected int buildMask;
     protected int playerMask;
-    protected int playerMask2;
+    protected int playerLayer;
     protected int rubbleMask;
 
     protected GameObject explosionParticle;
@@ -29,7 +29,7 @@ public class Throwable : MonoBehaviour
     {
         buildMask = 1 << LayerMask.NameToLayer("Building");
         playerMask = 1 << LayerMask.NameToLayer("Player");
-        playerMask2 = LayerMask.NameToLayer("Player");
+        playerLayer = LayerMask.NameToLayer("Player");
         rubbleMask = 1 << LayerMask.NameToLayer("rubble");
         CS = Camera.main.GetComponent<CameraShake>();
     }
@@ -87,13 +87,13 @@ public class Throwable : MonoBehaviour
                     colliders[i].rigidbody.AddExplosionForce(impactForce, transform.position, radius);
 
                     //if hits a player, damage that player
-                    if (colliders[i].gameObject.layer == playerMask2 && colliders[i].tag == "Player")
+                    if (colliders[i].gameObject.layer == playerLayer && colliders[i].tag == "Player")
                     {
                         UnitPlayer player = colliders[i].GetComponent<UnitPlayer>();
                         player.TakeDamage(damage, transform, 1, ragdoll, stunTime, destroForce);
                     }
                     //else add the destroyRbody script for physics objects
-					else if(colliders[i].gameObject.rigidbody && colliders[i].gameObject.layer != playerMask2 
+					else if(colliders[i].gameObject.rigidbody && colliders[i].gameObject.layer != playerLayer 
 					&& !colliders[i].gameObject.GetComponent<destroyRbody>())
                     {
                         colliders[i].gameObject.AddComponent("destroyRbody");

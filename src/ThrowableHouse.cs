@@ -54,13 +54,13 @@ public class ThrowableHouse : Throwable
                     colliders[i].rigidbody.AddExplosionForce(impactForce, transform.position, radius);
 
                     //if hits a player, damage that player
-                    if (colliders[i].gameObject.layer == playerMask2 && colliders[i].tag == "Player")
+                    if (colliders[i].gameObject.layer == playerLayer && colliders[i].tag == "Player")
                     {
                         UnitPlayer player = colliders[i].GetComponent<UnitPlayer>();
                         player.TakeDamage(damage, transform, 5, ragdoll, stunTime, destroForce);
                     }
                     //else add the destroyRbody script for physics objects
-					else if(colliders[i].gameObject.rigidbody && colliders[i].gameObject.layer != playerMask2 
+					else if(colliders[i].gameObject.rigidbody && colliders[i].gameObject.layer != playerLayer 
 					&& !colliders[i].gameObject.GetComponent<destroyRbody>())
                     {
                         colliders[i].gameObject.AddComponent("destroyRbody");

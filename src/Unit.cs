@@ -9,7 +9,7 @@ public class Unit : MonoBehaviour {
     public GameObject carrying1;
     public float[,] stats;
     public bool debug;
-    protected int playerMask;
+    protected int playerLayer;
     protected Vector3 localGrav;
     public float currentBaseMove;
     protected float speed;
@@ -31,7 +31,7 @@ public class Unit : MonoBehaviour {
         if (gameLogicObject) {
             gameLogic = gameLogicObject.GetComponent<GameLogic>();
         }
-        playerMask = LayerMask.NameToLayer("Player");
+        playerLayer = LayerMask.NameToLayer("Player");
         LoadStats();
         health = stats[0, 0];
         currentBaseMove = stats[0, 3];

@@ -800,7 +800,7 @@ public class UnitPlayer : Unit
 			Collider[] hit = Physics.OverlapSphere(posi.position, hitDistance);
 			for (int i = 0; i < hit.Length; i++) {
 				// checks for enemy
-				if (hit[i].collider.gameObject.layer == playerMask && hit[i].collider.gameObject == opponent) {
+				if (hit[i].collider.gameObject.layer == playerLayer && hit[i].collider.gameObject == opponent) {
 					if (!hits.Contains(hit[i].gameObject)) {
 						UnitPlayer op = opponent.GetComponent<UnitPlayer>();
 						
@@ -899,7 +899,7 @@ public class UnitPlayer : Unit
 			Collider[] hit = Physics.OverlapSphere(posi, hitDistance);
 			for (int i = 0; i < hit.Length; i++) {
 				// checks for enemy
-				if (hit[i].collider.gameObject.layer == playerMask && hit[i].collider.gameObject == opponent) {
+				if (hit[i].collider.gameObject.layer == playerLayer && hit[i].collider.gameObject == opponent) {
 					if (!hits.Contains(hit[i].gameObject)) {
 						UnitPlayer op = opponent.GetComponent<UnitPlayer>();
 						

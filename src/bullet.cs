@@ -13,11 +13,11 @@ public class bullet : MonoBehaviour {
 	Vector3 currentVelocity;
 
 	private int playerMask;
-	private int playerMask2;
+	private int playerLayer;
 	// Use this for initialization
 	void Start () {
 		// This is a layer index, compared directly with gameObject.layer.
-		playerMask2 = LayerMask.NameToLayer("Player");
+		playerLayer = LayerMask.NameToLayer("Player");
 		playerMask = 1 << LayerMask.NameToLayer("Player");
 	}
 	
@@ -35,7 +35,7 @@ public class bullet : MonoBehaviour {
 		}
 	}
 	void OnCollisionEnter(Collision col){
-		if(col.gameObject.layer == playerMask2 && col.gameObject.tag == "Player"){
+		if(col.gameObject.layer == playerLayer && col.gameObject.tag == "Player"){
 			UnitPlayer player = col.gameObject.GetComponent<UnitPlayer>();
 			
 			if(player)

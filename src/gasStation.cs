@@ -16,7 +16,7 @@ public class gasStation : Building
     private bool hasFire = false;
     private CameraShake CS;
     private int playerMask;
-    private int playerMask2;
+    private int playerLayer;
     private int rubbleMask;
 
     /// <summary>
@@ -35,7 +35,7 @@ public class gasStation : Building
         CS = Camera.main.GetComponent<CameraShake>();
         // Shifting by the layer index gives the bit mask that OverlapSphere expects.
         playerMask = 1 << LayerMask.NameToLayer("Player");
-        playerMask2 = LayerMask.NameToLayer("Player");
+        playerLayer = LayerMask.NameToLayer("Player");
         rubbleMask = 1 << LayerMask.NameToLayer("rubble");
     }
 
