@@ -19,7 +19,7 @@ public class Waypoint : MonoBehaviour {
 	public GameObject nextPoint1;
 	public GameObject nextPoint2;
 	private GameObject[] dirs;
-	private int i;
+	private int lastDir;
 	private RaycastHit hit;
 	public Car car;
 	public int myId;
@@ -37,7 +37,7 @@ public class Waypoint : MonoBehaviour {
 	void Start () {
 		if(nextPoint1 && nextPoint2){
 			dirs= new GameObject[2]{nextPoint1,nextPoint2};
-			i =1;
+			lastDir =1;
 		}
 		else if(nextPoint1 && nextPoint2==null){
 			dirs= new GameObject[1]{nextPoint1};
@@ -48,34 +48,34 @@ public class Waypoint : MonoBehaviour {
 			if(!ignoreForward){
 				if(Physics.Raycast(new Ray(transform.position, transform.forward), out hit, 5000, this.layermask))
 				{
-					dirs[i] = hit.collider.gameObject;
-					i++;
+					dirs[lastDir] = hit.collider.gameObject;
+					lastDir++;
 				}
 			}
 			if(!ignoreBack){
 				if(Physics.Raycast(new Ray(transform.position, -transform.forward), out hit, 5000, this.layermask))
 				{
-					dirs[i] = hit.collider.gameObject;
-					i++;
+					dirs[lastDir] = hit.collider.gameObject;
+					lastDir++;
 				}
 			}
 			if(!ignoreRight){
 				if(Physics.Raycast(new Ray(transform.position, transform.right), out hit, 5000, this.layermask))
 				{
-					dirs[i] = hit.collider.gameObject;
-					i++;
+					dirs[lastDir] = hit.collider.gameObject;
+					lastDir++;
 				}
 			}
 			if(!ignoreLeft){
 				if(Physics.Raycast(new Ray(transform.position, -transform.right), out hit, 5000, this.layermask))
 				{
-					dirs[i] = hit.collider.gameObject;
-					i++;
+					dirs[lastDir] = hit.collider.gameObject;
+					lastDir++;
 				}
 			}
-			// Before this, i is the number of hits; afterwards it is the highest filled index,
-			// which moveCar uses as its random bound. With three hits, i ends at 2.
-			i--;
+			// Before this, lastDir is the number of hits; afterwards it is the highest filled
+			// index, which moveCar uses as its random bound. With three hits, lastDir ends at 2.
+			lastDir--;
 		}
 
 	}
@@ -117,10 +117,10 @@ public class Waypoint : MonoBehaviour {
 
 	public void moveCar(){
 		GameObject nextPoint;
-		if(i>0){
-					// Random.Range with ints excludes the maximum, hence i+1; with i = 1 this
-					// picks dirs[0] or dirs[1].
-					nextPoint = dirs[Random.Range(0,i+1)];
+		if(lastDir>0){
+					// Random.Range with ints excludes the maximum, hence lastDir+1; with lastDir = 1
+					// this picks dirs[0] or dirs[1].
+					nextPoint = dirs[Random.Range(0,lastDir+1)];
 				}
 		else if(nextPoint1){
 			nextPoint = this.nextPoint1;
