@@ -40,12 +40,12 @@ public class GameLogic : MonoBehaviour {
 		playerDist = Vector3.Distance(player1Obj.transform.position, player2Obj.transform.position);
 	}
 	
-	private GameObject SpawnPlayer(string Char, GameObject spawnPoint, int playerNum, int matNum)
+	private GameObject SpawnPlayer(string character, GameObject spawnPoint, int playerNum, int matNum)
 	{
-		GameObject Player = Instantiate(Resources.Load("Player/" + Char) as GameObject, spawnPoint.transform.position, spawnPoint.transform.rotation) as GameObject; 
+		GameObject Player = Instantiate(Resources.Load("Player/" + character) as GameObject, spawnPoint.transform.position, spawnPoint.transform.rotation) as GameObject; 
 		UnitPlayer unitPlayer = Player.GetComponent<UnitPlayer>();
 
-		unitPlayer.SetPlayer(playerNum, matNum, Char);
+		unitPlayer.SetPlayer(playerNum, matNum, character);
 		Player.AddComponent<PlayerInputEventListener>();
 		
 		return Player;
