@@ -4,8 +4,6 @@ public class PowerLines : MonoBehaviour
 {
     int playerLayer;
 
-    public PowerLines() { }
-
 	void Start () 
 	{
         playerLayer = LayerMask.NameToLayer("Player");

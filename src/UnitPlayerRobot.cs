@@ -8,8 +8,6 @@ public class UnitPlayerRobot : UnitPlayer
 
     DashTrail dashTrail;
 
-    public UnitPlayerRobot() { }
-
     protected override void Awake()
     {
         dashTrail = GetComponentInChildren<DashTrail>();

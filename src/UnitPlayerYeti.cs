@@ -9,8 +9,6 @@ public class UnitPlayerYeti : UnitPlayer
     private Material eyeMat;
     private RopeLauncher tongueLauncher;
 
-    public UnitPlayerYeti() { }
-
     protected override void Awake()
     {
         tongueLauncher = tongue.GetComponent<RopeLauncher>();
