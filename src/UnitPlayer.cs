@@ -670,8 +670,6 @@ public class UnitPlayer : Unit
 			xAxis1 = xAxis;
 			yAxis1 = yAxis;
 			if (Mathf.Abs(yAxis) > GlobalSettings.settings[0, 4] || Mathf.Abs(xAxis) > GlobalSettings.settings[0, 4]) {
-				float mX = xAxis;
-				
 				switch (eCurrentState) {
 				case ePlayerStates.PS_Ready:
 					anim.SetFloat("yAxis", 0f);
@@ -697,7 +695,7 @@ public class UnitPlayer : Unit
 				
 				
 				if (!blocking && canMove) {
-					transform.Translate(new Vector3(mX, 0f, yAxis) * currentBaseMove * Time.deltaTime, Camera.main.GetComponent<CameraBehavior>().camAncor.transform);
+					transform.Translate(new Vector3(xAxis, 0f, yAxis) * currentBaseMove * Time.deltaTime, Camera.main.GetComponent<CameraBehavior>().camAncor.transform);
 				}
 			} else {
 				
@@ -738,11 +736,6 @@ public class UnitPlayer : Unit
 			rotVal = new Vector3(0, angle, 0);
 		}
 		
-		float currTime;
-		if(amt == 0)
-			currTime = 1;
-		else
-			currTime = Time.deltaTime * amt;
 		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(rotVal), Time.deltaTime * amt);
 	}
 	
