@@ -1858,7 +1858,7 @@ public class UnitPlayer : Unit
 					canJump = false;
 					
 					float fwd = stats[0, 6] * speed * .3f;
-					float up2 = stats[0, 6] - (fwd * .1f);
+					float up = stats[0, 6] - (fwd * .1f);
 					
 					float dist = Vector3.Distance(opponent.transform.position, transform.position);
 					
@@ -1870,7 +1870,7 @@ public class UnitPlayer : Unit
 						}
 					}
 
-					StartCoroutine(doJump(fwd, up2));
+					StartCoroutine(doJump(fwd, up));
 				}
 			}
 		}
