@@ -387,6 +387,10 @@ public class Jobs {
 		p1.TakeDamage(1, p2.transform, 0, false, 1);
 		Assert.Null(p1.carrying1);
 		Assert.True(roof.GetComponent<Throwable>().enabled);
+		// it lands and breaks into its pieces
+		Frames(5);
+		Assert.True(roof == null);
+		Assert.NotNull(Obj("lRubble1(Clone)"));
 	}
 
 	[Fact]

@@ -71,15 +71,11 @@ public static class Engine {
 	public static void RunFrame () {
 		frame++;
 		Input.Edges();
+		RunStarts();
 		Send("FixedUpdate");
 		Physics.Step(Time.fixedDeltaTime);
 		Resume(c => c.wait is WaitForFixedUpdate);
-		while (starts.Count > 0) {
-			MonoBehaviour[] s = starts.ToArray();
-			starts.Clear();
-			foreach (MonoBehaviour b in s)
-				if (b.live && !b.started) { b.started = true; Call(b, "Start", null); }
-		}
+		RunStarts();
 		foreach (GameObject go in objects.ToArray()) {
 			if (go.destroyed || !go.ready || !go.activeInHierarchy) continue;
 			foreach (Component c in go.components.ToArray()) {
@@ -104,6 +100,16 @@ public static class Engine {
 		if (op != null && op.allowSceneActivation && op.frame < frame) {
 			LoadLevel(op.level);
 			op.isDone = true;
+		}
+	}
+
+	// Start for each script enabled or made since the last pass, those that these Starts make included.
+	static void RunStarts () {
+		while (starts.Count > 0) {
+			MonoBehaviour[] s = starts.ToArray();
+			starts.Clear();
+			foreach (MonoBehaviour b in s)
+				if (b.live && !b.started) { b.started = true; Call(b, "Start", null); }
 		}
 	}
 
